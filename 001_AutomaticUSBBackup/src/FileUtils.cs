@@ -171,8 +171,8 @@ namespace AutomaticUSBBackup {
                             shouldAdd = false;
                         }
 
-                        adtn.Text = drive.Name.Substring(0, 2);
-                        adtn.Name = drive.Name.Substring(0, 2);
+                        adtn.Text = StripLastSlash(drive.Name);
+                        adtn.Name = StripLastSlash(drive.Name);
                         adtn.Nodes.Add("");
                         adtn.State = CheckBoxState.Unchecked;
                         if (shouldAdd || showusb)

@@ -192,8 +192,7 @@ namespace AutomaticUSBBackup
 
         public static void SaveDefaultConfig()
         {
-            // Relies on currentProgramPath, which LoadConfig sets to DataPath() only after a
-            // successful read.
+            // currentProgramPath is DataPath(), set by MakeConfig or by a successful LoadConfig.
             Settings.SaveConfig(Settings.current.currentProgramPath + configName(), Settings.current);
         }
 
@@ -211,6 +210,9 @@ namespace AutomaticUSBBackup
             current = s;
             s.DirToBackupTo = @"c:\BackupUSBArchive";
             s.installedProgramPath = Settings.DataPath();
+            s.currentProgramPath = Settings.DataPath();
+            s.DirRecycle = Settings.DataPath() + _RECYCLE_SUBDIR;
+            s.RecycleSizeMB = _DEFAULT_RECYCLE_SIZE_MB;
 
             s.ItemsToBackup = new List<string>(); // list of directories and/or files to backup
             s.backupType = BackupType.Incremental;

@@ -334,7 +334,8 @@ namespace ZipEncrypt
 			using (ZipFileEnhanced out1 = new ZipFileEnhanced(_fileName, _password))
 			{
 				//check whether it exist and only print error is overWrite is false;
-				if ((out1.FindEntry(destinationDirectoryInZip + filename, false) != -1) && (overWrite == false))
+				string entryName = ConvertBackSlashesToForwardSlashes(destinationDirectoryInZip + filename);
+				if ((out1.FindEntry(entryName, false) != -1) && (overWrite == false))
 				{
 					throw new Exception("File already exists but you did not specify overwrite!");
 				}
@@ -342,11 +343,11 @@ namespace ZipEncrypt
 				out1.BeginUpdate();
 				// The transform is set after BeginUpdate and before Add, so the stored name is the
 				// destination plus the file name only. For example, "test\test3\hello.txt" with
-				// "HelloFolder\" is stored as "HelloFolder\hello.txt".
+				// "HelloFolder\" is stored as "HelloFolder/hello.txt".
 				out1.NameTransform = new ZipNameTransform(destinationDirectoryInZip);
 
 				//delete the file if it exists by looking at the entry directly (speed optimization on the UpdateFile function). 
-				if (out1.FindEntry(destinationDirectoryInZip + filename, false) != -1)
+				if (out1.FindEntry(entryName, false) != -1)
 				{
 					out1.Delete(filename);
 				}
@@ -417,6 +418,7 @@ namespace ZipEncrypt
 		//**************************************************************************
 		public void RemoveFile(string pathFileToDelete)
 		{
+			pathFileToDelete = ConvertBackSlashesToForwardSlashes(pathFileToDelete);
 
 			string directoryPart = System.IO.Path.GetDirectoryName(pathFileToDelete) + @"\";
 			string filePart = System.IO.Path.GetFileName(pathFileToDelete);

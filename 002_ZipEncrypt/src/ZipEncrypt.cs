@@ -128,10 +128,11 @@ namespace ZipEncrypt
 							{
 								//replace all forward slashes with back.
 								var splitResults = Path.GetDirectoryName(dirName) + "\\";
-								// Path.GetDirectoryName returns backslashes. With directory "a/",
+								// Path.GetDirectoryName returns backslashes on Windows and forward
+								// slashes elsewhere, so both are split on. With directory "a/",
 								// entry "a/b/c.txt" gives "b\" and then ["b", ""], so the result
 								// is "a/b\".
-								var array = splitResults.Split(new string[] { "\\" }, StringSplitOptions.None);
+								var array = splitResults.Split(new string[] { "\\", "/" }, StringSplitOptions.None);
 
 								// An entry directly in the directory, such as "a/c.txt", gives an
 								// empty first part and adds nothing.
@@ -304,9 +305,10 @@ namespace ZipEncrypt
 		//**************************************************************************
 		public string TransformFile(string name)
 		{
-			// The source's own folders are dropped. With prefix "HelloFolder\", "C:\x\hello.txt"
-			// becomes "HelloFolder\hello.txt".
-			return _directoryToRestoreInZip + Path.GetFileName(name);
+			// The source's own folders are dropped, and the name is stored with the zip format's
+			// forward slashes. With prefix "HelloFolder\", "C:\x\hello.txt" becomes
+			// "HelloFolder/hello.txt".
+			return (_directoryToRestoreInZip + Path.GetFileName(name)).Replace(@"\", "/");
 		}
 
 		//**************************************************************************
