@@ -1,0 +1,111 @@
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace AutomaticUSBBackup.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void FirstStartMakesTheDefaultsAndClosingSavesWhatTheNextStartLoads()
+        {
+            string root;
+            using (var app = new AppSession())
+            {
+                root = app.Root;
+                Assert.Equal(Settings.DataPath(), Settings.current.currentProgramPath);
+                Assert.Equal(Settings.DataPath() + @"Deleted Files\", Settings.current.DirRecycle);
+                Assert.Equal(256, Settings.current.RecycleSizeMB);
+                Assert.Equal(BackupType.Incremental, Settings.current.backupType);
+
+                app.Start();
+                Assert.Equal("Automatic USB Backup - Free Trial 4.0", app.Form.Text);
+                string expiry = Register.main.TrialDate(false).AddDays(Register.main.TRIAL_LENGTH_DAYS).ToLongDateString();
+                Assert.Equal("License type: Trial - Expires on " + expiry, app.Control<Label>("labelLicense").Text);
+
+                app.Control<NumericUpDown>("numericUpDownRecycleSize").Value = 100;
+                app.Form.Close();
+                Assert.Equal(new[] { "Confirm exit" }, app.Boxes);
+                Assert.True(File.Exists(Settings.DataPath() + Settings.configName()));
+            }
+            using (var app = new AppSession(root))
+            {
+                Assert.Equal(100, Settings.current.RecycleSizeMB);
+                Assert.Contains("Loaded configuration file: " + Settings.DataPath() + Settings.configName(), File.ReadAllText(Settings.DataPath() + "logfile.txt"));
+            }
+        }
+
+        [Fact]
+        public void AnsweringNoToTheQuitQuestionKeepsTheWindowOpenAndSavesNothing()
+        {
+            using (var app = new AppSession())
+            {
+                app.Start();
+                app.Answer = DialogResult.No;
+                app.Form.Close();
+                Assert.False(app.Form.IsDisposed);
+                Assert.True(app.Form.Visible);
+                Assert.False(File.Exists(Settings.DataPath() + Settings.configName()));
+            }
+        }
+
+        [Fact]
+        public void ClosingMarksEveryConfigurationInTheDataFolderAsLastSyncedHere()
+        {
+            using (var app = new AppSession())
+            {
+                var other = new Settings { lastSyncMachineName = "ANOTHER-PC" };
+                string otherFile = Path.Combine(Settings.DataPath(), "config-ANOTHER-PC.xml");
+                Settings.SaveConfig(otherFile, other);
+                app.Start();
+                app.Form.Close();
+
+                Settings.LoadConfig(otherFile, false);
+                Assert.Equal(System.Environment.MachineName, Settings.current.lastSyncMachineName);
+            }
+        }
+
+        [Fact]
+        public void AConfigurationFileSavedAndLoadedGivesBackItsSettings()
+        {
+            using (var app = new AppSession())
+            {
+                string file = Settings.DataPath() + "saved.xml";
+                Settings.current.DirToBackupTo = @"F:\Elsewhere\";
+                Settings.current.ItemsToBackup.Add(@"C:\data");
+                Settings.SaveConfig(file, Settings.current);
+
+                Settings.MakeConfig();
+                Settings.LoadConfig(file, false);
+                Assert.Equal(@"F:\Elsewhere\", Settings.current.DirToBackupTo);
+                Assert.Equal(new[] { @"C:\data" }, Settings.current.ItemsToBackup);
+
+                Settings.LoadConfig(Settings.DataPath() + "missing.xml", false);
+                Assert.Equal(@"F:\Elsewhere\", Settings.current.DirToBackupTo);
+                Settings.LoadConfig(Settings.DataPath() + "missing.xml", true);
+                Assert.Equal(@"c:\BackupUSBArchive", Settings.current.DirToBackupTo);
+            }
+        }
+
+        [Fact]
+        public void EachLoggedLineReachesTheReportAndWithLoggingOnTheLogFile()
+        {
+            using (var app = new AppSession())
+            {
+                app.Start();
+                string log = Settings.DataPath() + "logfile.txt";
+                app.Form.ThreadsafeLog("first line", false);
+                Assert.EndsWith(" - first line", (string)app.Control<ListBox>("listBoxReport").Items[app.Control<ListBox>("listBoxReport").Items.Count - 1]);
+                Assert.Contains("first line", File.ReadAllText(log));
+
+                Settings.current.logEverything = false;
+                app.Form.ThreadsafeLog("plain line", false);
+                app.Form.ThreadsafeLog("error line", true);
+                Assert.DoesNotContain("plain line", File.ReadAllText(log));
+                Assert.Contains("error line", File.ReadAllText(log));
+                Assert.Contains(app.Control<ListBox>("listBoxReport").Items.Cast<string>(), line => line.EndsWith(" - plain line"));
+            }
+        }
+    }
+}
