@@ -3,13 +3,15 @@
 // doing real file work over System.IO.
 // This machine has no Windows drives: a drive path "X:\a\b" is the folder X/a/b under the drives
 // root, which is the folder in the environment variable WINDOWS_DRIVES, or / when it is unset.
-// "\" and "/" both separate folders; any other path is used as it is, with "\" read as "/".
+// "\" and "/" both separate folders; any other path is used as it is, with "\" read as "/" (a
+// separator that repeats counts once).
 // Paths handed back keep the caller's form: the folder as given, joined to the names below it by
 // one "\".
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace Microsoft.Experimental.IO
 {
@@ -19,7 +21,7 @@ namespace Microsoft.Experimental.IO
 
         public static string Map(string path)
         {
-            string unix = path.Replace('\\', '/');
+            string unix = Regex.Replace(path.Replace('\\', '/'), "/+", "/");
             if (path.Length >= 2 && path[1] == ':' && char.IsLetter(path[0]))
             {
                 string root = Environment.GetEnvironmentVariable("WINDOWS_DRIVES");
@@ -40,11 +42,13 @@ namespace Microsoft.Experimental.IO
         /// <summary>Lists below the caller's folder and hands the entries back in the caller's form.</summary>
         public static IEnumerable<string> List(string folder, string pattern, SearchOption option, bool files)
         {
-            string mapped = Map(folder).TrimEnd('/');
+            string mapped = Path.GetFullPath(Map(folder).TrimEnd('/') + "/");
             if (pattern == "*.*")
                 pattern = "*";
-            string[] found = files ? Directory.GetFiles(mapped + "/", pattern, option) : Directory.GetDirectories(mapped + "/", pattern, option);
-            return found.Select(f => Join(folder, f.Substring(mapped.Length).TrimStart('/').Replace('/', '\\'))).ToList();
+            string[] found = files ? Directory.GetFiles(mapped, pattern, option) : Directory.GetDirectories(mapped, pattern, option);
+            // A name that holds "\" itself cannot be written in the caller's form, so it is left out.
+            return found.Select(f => f.Substring(mapped.Length)).Where(f => f.IndexOf('\\') < 0)
+                .Select(f => Join(folder, f.Replace('/', '\\'))).ToList();
         }
 
         public static string DirectoryName(string path)
