@@ -59,12 +59,37 @@ namespace AutomaticUSBBackup.Tests
             return Path.Combine(Root, drivePath[0].ToString(), drivePath.Substring(3).Replace('\\', '/'));
         }
 
-        public string Write(string drivePath, string text)
+        public string Write(string drivePath, string text, DateTime? written = null)
         {
             string file = Local(drivePath);
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllText(file, text);
+            if (written.HasValue)
+                File.SetLastWriteTime(file, written.Value);
             return file;
+        }
+
+        public string Read(string drivePath)
+        {
+            return File.ReadAllText(Local(drivePath));
+        }
+
+        /// <summary>The deleted-files folder here (DirRecycle, as the long-path stand-in maps it).</summary>
+        public string RecycleFolder
+        {
+            get { return Path.Combine(Root, "BackupUSBConfig", "Deleted Files"); }
+        }
+
+        /// <summary>Each file saved in the deleted-files folder, below its run's folder.</summary>
+        public List<string> Recycled()
+        {
+            var saved = new List<string>();
+            if (Directory.Exists(RecycleFolder))
+                foreach (string run in Directory.GetDirectories(RecycleFolder))
+                    foreach (string file in Directory.GetFiles(run, "*", SearchOption.AllDirectories))
+                        saved.Add(file.Substring(run.Length + 1));
+            saved.Sort(StringComparer.Ordinal);
+            return saved;
         }
 
         /// <summary>The path that the file tree gives a folder here, under its "/" node.</summary>

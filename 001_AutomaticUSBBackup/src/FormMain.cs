@@ -2054,6 +2054,7 @@ namespace AutomaticUSBBackup
         public void SetPromptWhenDeleteFilesDir(bool prompt)
         {
             cbPromptWhenDeleteFilesDir.Checked = prompt;
+            Settings.current.promptWhenDeleteFilesDirTooSmall = prompt;
         }
 
         public void SetSafetyPrecaution(string fileName)
@@ -3240,7 +3241,7 @@ namespace AutomaticUSBBackup
             resources.ApplyResources(this.checkBoxDisableDeletedProtection, "checkBoxDisableDeletedProtection");
             this.checkBoxDisableDeletedProtection.Name = "checkBoxDisableDeletedProtection";
             this.checkBoxDisableDeletedProtection.UseVisualStyleBackColor = true;
-            this.checkBoxDisableDeletedProtection.CheckedChanged += new System.EventHandler(this.checkBoxDisableDeletedProtection_CheckedChanged);
+            this.checkBoxDisableDeletedProtection.Click += new System.EventHandler(this.checkBoxDisableDeletedProtection_CheckedChanged);
             // 
             // checkBoxDisableDiskInsert
             // 
@@ -3258,21 +3259,21 @@ namespace AutomaticUSBBackup
             resources.ApplyResources(this.checkBoxDisplayNetwork, "checkBoxDisplayNetwork");
             this.checkBoxDisplayNetwork.Name = "checkBoxDisplayNetwork";
             this.checkBoxDisplayNetwork.UseVisualStyleBackColor = true;
-            this.checkBoxDisplayNetwork.CheckedChanged += new System.EventHandler(this.checkBoxDisplayNetwork_CheckedChanged);
+            this.checkBoxDisplayNetwork.Click += new System.EventHandler(this.checkBoxDisplayNetwork_CheckedChanged);
             // 
             // cbPromptWhenDeleteFilesDir
             // 
             resources.ApplyResources(this.cbPromptWhenDeleteFilesDir, "cbPromptWhenDeleteFilesDir");
             this.cbPromptWhenDeleteFilesDir.Name = "cbPromptWhenDeleteFilesDir";
             this.cbPromptWhenDeleteFilesDir.UseVisualStyleBackColor = true;
-            this.cbPromptWhenDeleteFilesDir.CheckedChanged += new System.EventHandler(this.cbPromptWhenDeleteFilesDir_CheckedChanged);
+            this.cbPromptWhenDeleteFilesDir.Click += new System.EventHandler(this.cbPromptWhenDeleteFilesDir_CheckedChanged);
             // 
             // checkBoxDispalySystemFiles
             // 
             resources.ApplyResources(this.checkBoxDispalySystemFiles, "checkBoxDispalySystemFiles");
             this.checkBoxDispalySystemFiles.Name = "checkBoxDispalySystemFiles";
             this.checkBoxDispalySystemFiles.UseVisualStyleBackColor = true;
-            this.checkBoxDispalySystemFiles.CheckedChanged += new System.EventHandler(this.checkBoxDispalySystemFiles_CheckedChanged);
+            this.checkBoxDispalySystemFiles.Click += new System.EventHandler(this.checkBoxDispalySystemFiles_CheckedChanged);
             // 
             // checkBoxDisableAdvancedMode
             // 
