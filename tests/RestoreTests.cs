@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace AutomaticUSBBackup.Tests
+{
+    public class RestoreTests
+    {
+        private static AppSession WithArchive()
+        {
+            var app = new AppSession();
+            Settings.current.DirToBackupTo = @"E:\Backup\";
+            app.Write(@"E:\Backup\C\data\a.txt", "archived a");
+            app.Write(@"E:\Backup\C\data\sub\b.txt", "archived b");
+            app.Write(@"C:\data\a.txt", "local a");
+            return app;
+        }
+
+        [Fact]
+        public void RestoreAllPutsTheArchiveBackAndSavesEachReplacedLocalFile()
+        {
+            using (var app = WithArchive())
+            {
+                app.Start();
+                FormMain.CurrentBackupSet.Restore();
+                Assert.Equal("archived a", app.Read(@"C:\data\a.txt"));
+                Assert.Equal("archived b", app.Read(@"C:\data\sub\b.txt"));
+                Assert.Equal(new[] { "C/data/a.txt" }, app.Recycled());
+                Assert.Empty(app.Boxes);
+            }
+        }
+
+        [Fact]
+        public void RestoreIsRefusedWhenDisabledAndInTimeStampedMode()
+        {
+            using (var app = WithArchive())
+            {
+                Settings.current.disableRestore = true;
+                app.Start();
+                app.Call("runRestore");
+                Assert.Equal(new[] { "Cannot proceed" }, app.Boxes);
+
+                Settings.current.backupType = BackupType.TimeStamped;
+                FormMain.CurrentBackupSet.Restore();
+                Assert.Equal(new[] { "Cannot proceed", "Invalid use" }, app.Boxes);
+                Assert.Equal("local a", app.Read(@"C:\data\a.txt"));
+                Assert.False(File.Exists(app.Local(@"C:\data\sub\b.txt")));
+            }
+        }
+
+        [Fact]
+        public void RestoreSelectedBringsBackOnlyTheCheckedItems()
+        {
+            using (var app = WithArchive())
+            {
+                app.Start();
+                FormMain.CurrentBackupSet.AddItemRestore(@"E:\Backup\C\data\a.txt");
+                FormMain.CurrentBackupSet.RestoreSelected();
+                Assert.Equal("archived a", app.Read(@"C:\data\a.txt"));
+                Assert.False(File.Exists(app.Local(@"C:\data\sub\b.txt")));
+            }
+        }
+    }
+}
