@@ -239,7 +239,7 @@ namespace ZipEncrypt
 
 				foreach (var item in results)
 				{
-					if (item.Contains(directoryName))
+					if (ConvertBackSlashesToForwardSlashes(item).Contains(directoryName))
 					{
 						return true;
 					}
