@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Windows.Forms;
 using Xunit;
 
 namespace AutomaticUSBBackup.Tests
@@ -17,6 +18,12 @@ namespace AutomaticUSBBackup.Tests
         /// </summary>
         private static void RunBackup(AppSession app, BackupType type)
         {
+            RunBackupWithBoxes(app, type);
+            Assert.Empty(app.Boxes);
+        }
+
+        private static void RunBackupWithBoxes(AppSession app, BackupType type)
+        {
             Settings.current.DirToBackupTo = @"E:\Backup\";
             Settings.current.backupType = type;
             app.Write(@"E:\Backup\C\data\a.txt", "old a", Earlier);
@@ -28,7 +35,6 @@ namespace AutomaticUSBBackup.Tests
             app.Start();
             FormMain.CurrentBackupSet.ItemsToBackup = new List<string> { @"C:\data" };
             FormMain.CurrentBackupSet.Backup();
-            Assert.Empty(app.Boxes);
         }
 
         [Fact]
@@ -118,6 +124,33 @@ namespace AutomaticUSBBackup.Tests
                 Assert.Equal("new a", File.ReadAllText(Path.Combine(run, "C", "data", "a.txt")));
                 Assert.Equal("old a", app.Read(@"E:\Backup\C\data\a.txt"));
             }
+        }
+
+        [Fact]
+        public void WhenOnlyThisRunsSavedFilesOverfillTheFolderTheUserIsAskedOnce()
+        {
+            foreach (var answer in new[] { DialogResult.No, DialogResult.Yes })
+                using (var app = new AppSession())
+                {
+                    Settings.current.RecycleSizeMB = 0;
+                    Settings.current.promptWhenDeleteFilesDirTooSmall = true;
+                    app.Answer = answer;
+                    app.Write(@"E:\Backup\C\data\big1.bin", new string('x', 1536 * 1024), Earlier);
+                    app.Write(@"E:\Backup\C\data\big2.bin", new string('x', 1536 * 1024), Earlier);
+                    RunBackupWithBoxes(app, BackupType.Mirror);
+                    if (answer == DialogResult.No)
+                    {
+                        Assert.Equal(new[] { "Question" }, app.Boxes);
+                        Assert.False(Settings.current.promptWhenDeleteFilesDirTooSmall);
+                        Assert.Empty(app.Recycled());
+                        Assert.False(File.Exists(app.Local(@"E:\Backup\C\data\big2.bin")));
+                    }
+                    else
+                    {
+                        Assert.Equal(new[] { "Question", "Warning" }, app.Boxes);
+                        Assert.True(File.Exists(app.Local(@"E:\Backup\C\data\big2.bin")));
+                    }
+                }
         }
 
         [Fact]

@@ -62,6 +62,16 @@ namespace AutomaticUSBBackup.Tests
         }
 
         [Fact]
+        public void AMissingItemStopsTheSyncWithAWarning()
+        {
+            using (var app = Synchronise(null, a => a.Write(@"E:\Sync\C\data\a.txt", "archive a")))
+            {
+                Assert.Equal(new[] { "Warning" }, app.Boxes);
+                Assert.False(File.Exists(app.Local(@"C:\data\a.txt")));
+            }
+        }
+
+        [Fact]
         public void SyncIsRefusedInTimeStampedMode()
         {
             using (var app = Synchronise(null, a =>

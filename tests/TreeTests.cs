@@ -20,7 +20,7 @@ namespace AutomaticUSBBackup.Tests
         }
 
         [Fact]
-        public void CheckingAFolderChecksItsSubtreeAndUncheckingAChildLeavesTheParentPartlyChosen()
+        public void CheckingAFolderChecksItsSubtreeAndAChangedChildLeavesTheParentPartlyChosen()
         {
             using (var app = new AppSession())
             {
@@ -37,6 +37,11 @@ namespace AutomaticUSBBackup.Tests
                 ThreeStateTreeNode file = (ThreeStateTreeNode)data.Nodes.Cast<TreeNode>().Single(n => n.Name == "a.txt");
                 file.Toggle();
                 Assert.Equal(CheckBoxState.Unchecked, file.State);
+                Assert.Equal(CheckBoxState.Indeterminate, data.State);
+
+                data.Toggle();
+                Assert.Equal(CheckBoxState.Unchecked, data.State);
+                ((ThreeStateTreeNode)data.Nodes.Cast<TreeNode>().Single(n => n.Name == "sub")).Toggle();
                 Assert.Equal(CheckBoxState.Indeterminate, data.State);
 
                 app.Call("UpdateSettings");

@@ -400,6 +400,7 @@ namespace AutomaticUSBBackup
                     else
                     {
                         // file not exist any more, may be shared folder unplugged
+                        _MainForm.hasError = ErrorType.Warning;
                         _MainForm.errorMessage = string.Format(Properties.Resources.ItemIsNotExist, S2);
                         _MainForm.Invoke(new ThreadDone(_MainForm.ThreadDone));
                         _MainForm._firstTimeCalculateSize = true;
