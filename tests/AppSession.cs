@@ -9,14 +9,19 @@ using Xunit;
 
 namespace AutomaticUSBBackup.Tests
 {
-    /// <summary>A new empty temporary folder for one test.</summary>
-    public static class TestFolder
+    /// <summary>A new empty temporary folder for one test, deleted with all it holds when the test ends.</summary>
+    public sealed class TestFolder : IDisposable
     {
-        public static string Create()
+        public readonly string Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "usbbackup-test-" + Guid.NewGuid().ToString("N"));
+
+        public TestFolder()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "usbbackup-test-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            return dir;
+            Directory.CreateDirectory(Path);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(Path, true);
         }
     }
 
@@ -28,6 +33,7 @@ namespace AutomaticUSBBackup.Tests
     public sealed class AppSession : IDisposable
     {
         public readonly string Root;
+        private readonly TestFolder _folder;
         public FormMain Form;
         public readonly List<string> Boxes = new List<string>();
         public DialogResult Answer = DialogResult.Yes;
@@ -35,7 +41,9 @@ namespace AutomaticUSBBackup.Tests
 
         public AppSession(string root = null)
         {
-            Root = root ?? TestFolder.Create();
+            if (root == null)
+                _folder = new TestFolder();
+            Root = root ?? _folder.Path;
             Environment.SetEnvironmentVariable("WINDOWS_DRIVES", Root);
             Settings._appDrive = Root + "/";
             _boxTimer.Tick += (s, e) =>
@@ -121,6 +129,7 @@ namespace AutomaticUSBBackup.Tests
             _boxTimer.Stop();
             if (Form != null && !Form.IsDisposed)
                 Form.Dispose();
+            _folder?.Dispose();
         }
     }
 }

@@ -38,6 +38,24 @@ namespace AutomaticUSBBackup.Tests
         }
 
         [Fact]
+        public void AnAutorunBackupThatEndsByClosingMakesTheBackupAndClosesTheProgram()
+        {
+            using (var app = new AppSession())
+            {
+                app.Write(@"C:\data\a.txt", "new a");
+                Settings.current.DirToBackupTo = @"E:\Backup\";
+                Settings.current.ItemsToBackup.Add(app.TreePath(@"C:\data"));
+                Settings.current.actionType = ActionType.Backup;
+                Settings.current.afterActionType = AfterActionType.Close;
+                Settings.SaveDefaultConfig();
+
+                typeof(FormMain).Assembly.EntryPoint.Invoke(null, null);
+                Assert.Empty(app.Boxes);
+                Assert.Equal("new a", app.Read(@"E:\Backup" + app.TreePath(@"C:\data\a.txt").Substring(1)));
+            }
+        }
+
+        [Fact]
         public void IncrementalCopiesNewAndNewerFilesKeepsTheRestAndSavesWhatItReplaces()
         {
             using (var app = new AppSession())

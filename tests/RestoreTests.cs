@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using Xunit;
 
 namespace AutomaticUSBBackup.Tests
@@ -49,15 +51,23 @@ namespace AutomaticUSBBackup.Tests
         }
 
         [Fact]
-        public void RestoreSelectedBringsBackOnlyTheCheckedItems()
+        public void RestoreSelectedBringsBackOnlyTheFolderCheckedInTheArchiveTree()
         {
             using (var app = WithArchive())
             {
                 app.Start();
-                FormMain.CurrentBackupSet.AddItemRestore(@"E:\Backup\C\data\a.txt");
+                TreeNode node = app.Form.threeStateTreeViewArchiveBrowser.Nodes[0];
+                foreach (string name in new[] { "C", "data", "sub" })
+                {
+                    node.Expand();
+                    node = node.Nodes.Cast<TreeNode>().Single(n => n.Name == name);
+                }
+                ((ThreeStateTreeNode)node).Toggle();
+
+                app.Call("UpdateSettings");
                 FormMain.CurrentBackupSet.RestoreSelected();
-                Assert.Equal("archived a", app.Read(@"C:\data\a.txt"));
-                Assert.False(File.Exists(app.Local(@"C:\data\sub\b.txt")));
+                Assert.Equal("archived b", app.Read(@"C:\data\sub\b.txt"));
+                Assert.Equal("local a", app.Read(@"C:\data\a.txt"));
             }
         }
     }

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -10,10 +11,10 @@ namespace AutomaticUSBBackup.Tests
         [Fact]
         public void FirstStartMakesTheDefaultsAndClosingSavesWhatTheNextStartLoads()
         {
-            string root;
-            using (var app = new AppSession())
+            using var folder = new TestFolder();
+            string root = folder.Path;
+            using (var app = new AppSession(root))
             {
-                root = app.Root;
                 Assert.Equal(Settings.DataPath(), Settings.current.currentProgramPath);
                 Assert.Equal(Settings.DataPath() + @"Deleted Files\", Settings.current.DirRecycle);
                 Assert.Equal(256, Settings.current.RecycleSizeMB);
@@ -47,6 +48,23 @@ namespace AutomaticUSBBackup.Tests
                 Assert.False(app.Form.IsDisposed);
                 Assert.True(app.Form.Visible);
                 Assert.False(File.Exists(Settings.DataPath() + Settings.configName()));
+            }
+        }
+
+        [Fact]
+        public void TickingCustomColoursEnablesTheColourButtonsAndUntickingDisablesThem()
+        {
+            using (var app = new AppSession())
+            {
+                app.Start();
+                var box = app.Control<CheckBox>("checkBoxUseCustomColors");
+                var colours = app.Control<GroupBox>("groupBoxCommercial");
+                Assert.False(colours.Enabled);
+                var click = typeof(CheckBox).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance);
+                click.Invoke(box, new object[] { System.EventArgs.Empty });
+                Assert.True(box.Checked && colours.Enabled && Settings.current.useCustomColors);
+                click.Invoke(box, new object[] { System.EventArgs.Empty });
+                Assert.False(box.Checked || colours.Enabled);
             }
         }
 

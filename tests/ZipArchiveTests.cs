@@ -12,7 +12,8 @@ namespace AutomaticUSBBackup.Tests
         [Fact]
         public void FileAddedWithPasswordIsListedAndExtractsToTheSameBytes()
         {
-            string dir = TestFolder.Create();
+            using var folder = new TestFolder();
+            string dir = folder.Path;
             string source = Path.Combine(dir, "file.txt");
             File.WriteAllBytes(source, new byte[] { 1, 2, 3, 250 });
 
@@ -28,7 +29,8 @@ namespace AutomaticUSBBackup.Tests
         [Fact]
         public void TheZipArchiveHoldsFilesAndFoldersAndGivesThemBackWithThePassword()
         {
-            string dir = TestFolder.Create();
+            using var folder = new TestFolder();
+            string dir = folder.Path;
             string source = Path.Combine(dir, "a.txt");
             File.WriteAllText(source, "zipped");
             File.SetLastWriteTime(source, new DateTime(2020, 5, 6, 7, 8, 10));
@@ -62,7 +64,8 @@ namespace AutomaticUSBBackup.Tests
         [Fact]
         public void ZipEncryptWritesBothZipsOpeningWithThePasswordBob()
         {
-            string dir = TestFolder.Create();
+            using var folder = new TestFolder();
+            string dir = folder.Path;
             Directory.CreateDirectory(Path.Combine(dir, "testdir"));
             File.WriteAllText(Path.Combine(dir, "testdir", "file.txt"), "hello");
             var start = new ProcessStartInfo("mono", "\"" + typeof(ZipArchive).Assembly.Location + "\"")

@@ -332,7 +332,7 @@ namespace AutomaticUSBBackup {
                     parentNode.Nodes.Clear();
                     Archive archive = new Archive(Settings.current.DirToBackupTo, Settings.current.compressArchive, Decrypt(Settings.current.password));
                     foreach (string S in archive.GetDirectories(d, SearchOption.TopDirectoryOnly)) {
-                        string name = Path.GetFileName(StripLastSlash(S));
+                        string name = LongPathDirectory.GetName(S);
                         ThreeStateTreeNode myTempThreeStateTreeNode = new ThreeStateTreeNode();
                         myTempThreeStateTreeNode.Text = name;
                         myTempThreeStateTreeNode.Name = name;
@@ -345,7 +345,7 @@ namespace AutomaticUSBBackup {
                         parentNode.Nodes.Add(myTempThreeStateTreeNode);
                     }
                     foreach (string S in archive.GetFiles(d, SearchOption.TopDirectoryOnly)) {
-                        string name = Path.GetFileName(S);
+                        string name = LongPathFile.GetName(S);
                         ThreeStateTreeNode myTempThreeStateTreeNode = new ThreeStateTreeNode();
                         myTempThreeStateTreeNode.Text = name;
                         myTempThreeStateTreeNode.Name = name;

@@ -1133,7 +1133,8 @@ namespace AutomaticUSBBackup
                 {
 
                     skipCloseWarning = true;
-                    Close();                    
+                    Close();
+                    return;
                 }
             }
             else if (hasError == ErrorType.Error)
