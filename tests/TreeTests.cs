@@ -84,5 +84,23 @@ namespace AutomaticUSBBackup.Tests
                 Assert.Equal(new[] { app.TreePath(@"C:\data") }, FormMain.CurrentBackupSet.ItemsToBackup);
             }
         }
+
+        [Fact]
+        public void AnsweringNoWhenVerifyingKeepsTheMissingItemInTheSavedItems()
+        {
+            using (var app = new AppSession())
+            {
+                app.Write(@"C:\data\a.txt", "a");
+                Settings.current.ItemsToBackup.AddRange(new[] { app.TreePath(@"C:\data"), app.TreePath(@"C:\gone") });
+                Settings.current.checkIfItemToBackupDoesNotExist = true;
+                app.Start();
+                app.Answer = DialogResult.No;
+                app.Form.VerifyItemsToBackupExist();
+
+                Assert.Equal(new[] { "Warning" }, app.Boxes);
+                Settings.LoadDefaultConfig();
+                Assert.Contains(app.TreePath(@"C:\gone"), Settings.current.ItemsToBackup);
+            }
+        }
     }
 }

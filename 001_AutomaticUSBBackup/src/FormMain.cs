@@ -920,6 +920,7 @@ namespace AutomaticUSBBackup
             if (Settings.current.checkIfItemToBackupDoesNotExist)
             {
                 Console.WriteLine(AutomaticUSBBackup.Properties.Resources.VerifyingBackupItemsExist);
+                _itemsToBackupNotInTreeView.Clear();
                 FormVerifyBackupItemsPaths form = new FormVerifyBackupItemsPaths(_currentBackupSet, _itemsToBackupNotInTreeView);
                 form.Show();
 
@@ -930,10 +931,9 @@ namespace AutomaticUSBBackup
                     Application.DoEvents();
                 }
                 
-                // RemoveTreeNode reads _itemsToBackupNotInTreeView, so it has to run before the
-                // list is cleared. The settings are then rebuilt from the pruned tree and saved.
+                // The form has filled _itemsToBackupNotInTreeView with the paths the user chose to
+                // keep; UpdateSettings adds them back, so the settings saved here still hold them.
                 RemoveTreeNode(this.treeViewFileBrowser.Nodes);
-                _itemsToBackupNotInTreeView.Clear();
 
                 if (UpdateSettings())
                 {
