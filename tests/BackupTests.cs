@@ -145,6 +145,34 @@ namespace AutomaticUSBBackup.Tests
         }
 
         [Fact]
+        public void StoppingAnActionOrAMissingItemLeavesTheArchiveCompressed()
+        {
+            foreach (string action in new[] { "Backup", "Sync", "Missing" })
+                using (var app = new AppSession())
+                {
+                    Settings.current.DirToBackupTo = @"E:\Backup\";
+                    Settings.current.compressArchive = true;
+                    app.Write(@"C:\data\a.txt", "a");
+                    app.Write(@"C:\data\b.txt", "b");
+                    app.Start();
+                    FormMain.CurrentBackupSet.ItemsToBackup = new List<string> { @"C:\data" };
+                    if (action == "Missing")
+                        FormMain.CurrentBackupSet.ItemsToBackup.Add(@"C:\gone");
+                    FormMain.CurrentBackupSet.CalcTotalBackupInfo();
+                    app.Form.UpdateArchiveStats();
+                    var copied = app.Control<Label>("labelFilesCopied");
+                    copied.Text = "";
+                    if (action != "Missing")
+                        copied.TextChanged += (s, e) => FormMain.CurrentBackupSet.RequestStop();
+                    if (action == "Backup")
+                        FormMain.CurrentBackupSet.Backup();
+                    else
+                        FormMain.CurrentBackupSet.Sync();
+                    Assert.True(Settings.current.compressArchive, action);
+                }
+        }
+
+        [Fact]
         public void WhenOnlyThisRunsSavedFilesOverfillTheFolderTheUserIsAskedOnce()
         {
             foreach (var answer in new[] { DialogResult.No, DialogResult.Yes })

@@ -33,6 +33,26 @@ namespace AutomaticUSBBackup.Tests
         }
 
         [Fact]
+        public void ALocalFileThatCannotBeSavedInTheDeletedFilesFolderIsKept()
+        {
+            using (var app = WithArchive())
+            {
+                app.Start();
+                // An earlier run in the same second already saved an a.txt there, so the copy fails.
+                for (int second = 0; second < 5; second++)
+                {
+                    DateTime t = DateTime.Now.AddSeconds(second);
+                    string run = string.Format("{0} {1:00}.{2:00}.{3:00}", t.ToLongDateString(), t.Hour, t.Minute, t.Second);
+                    Directory.CreateDirectory(Path.Combine(app.RecycleFolder, run, "C", "data"));
+                    File.WriteAllText(Path.Combine(app.RecycleFolder, run, "C", "data", "a.txt"), "saved before");
+                }
+                FormMain.CurrentBackupSet.Restore();
+                Assert.Equal("local a", app.Read(@"C:\data\a.txt"));
+                Assert.Equal("archived b", app.Read(@"C:\data\sub\b.txt"));
+            }
+        }
+
+        [Fact]
         public void RestoreIsRefusedWhenDisabledAndInTimeStampedMode()
         {
             using (var app = WithArchive())

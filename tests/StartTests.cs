@@ -1,8 +1,12 @@
+using System;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
+using Timer = System.Windows.Forms.Timer;
 
 namespace AutomaticUSBBackup.Tests
 {
@@ -103,6 +107,97 @@ namespace AutomaticUSBBackup.Tests
                 Assert.Equal(@"F:\Elsewhere\", Settings.current.DirToBackupTo);
                 Settings.LoadConfig(Settings.DataPath() + "missing.xml", true);
                 Assert.Equal(@"c:\BackupUSBArchive", Settings.current.DirToBackupTo);
+
+                File.WriteAllText(file, "not a configuration");
+                Settings.LoadConfig(file, true);
+                Settings.SaveConfig(file, Settings.current);
+                Settings.LoadConfig(file, false);
+                Assert.Equal(@"c:\BackupUSBArchive", Settings.current.DirToBackupTo);
+            }
+        }
+
+        [Fact]
+        public void LoadingAConfigurationKeepsItsArchiveFolderAndRestartsARunningEstimate()
+        {
+            using (var app = new AppSession())
+            {
+                string file = Settings.DataPath() + "sync.xml";
+                app.Write(@"C:\data\a.txt", "a");
+                Settings.current.ItemsToBackup.Add(app.TreePath(@"C:\data"));
+                Settings.current.actionType = ActionType.Sync;
+                Settings.current.DirToBackupTo = @"F:\Elsewhere\";
+                Settings.SaveConfig(file, Settings.current);
+                Settings.current.actionType = ActionType.Backup;
+                Settings.current.doAutoRunThisSession = false;
+                app.Start();
+
+                Settings.LoadConfig(file, false);
+                app.Form.UpdateForm();
+                Assert.Empty(app.Boxes);
+                Assert.Equal(@"F:\Elsewhere\", Settings.current.DirToBackupTo);
+
+                // The estimate is held at its first console line until it is asked to stop, and
+                // the file dialog is cancelled.
+                BackgroundWorker estimate = FormMain.CurrentBackupSet.backgroundWorkerAddFiles;
+                bool holding = Monitor.TryEnter(Console.Out);
+                var tick = new Timer { Interval = 20 };
+                tick.Tick += (s, e) =>
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(open => open.Modal && open.GetType().Name != "MessageBoxForm");
+                    if (dialog != null)
+                        dialog.DialogResult = DialogResult.Cancel;
+                    if (holding && estimate.CancellationPending)
+                    {
+                        holding = false;
+                        Monitor.Exit(Console.Out);
+                    }
+                };
+                try
+                {
+                    estimate.RunWorkerAsync();
+                    tick.Start();
+                    typeof(FormMain).GetMethod("buttonLoadConfig_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(app.Form, new object[] { null, EventArgs.Empty });
+                    while (estimate.IsBusy)
+                        Application.DoEvents();
+                }
+                finally
+                {
+                    tick.Stop();
+                    if (holding)
+                        Monitor.Exit(Console.Out);
+                }
+                Assert.Equal("Number of files: 1", app.Control<Label>("labelNumberOfFilesAdvanced").Text);
+            }
+        }
+
+        [Fact]
+        public void InLockedModeOnlyTheConfiguredActionComesBackAfterItRuns()
+        {
+            using (var app = new AppSession())
+            {
+                Settings.current.allowUserToEnter_ADVANCED_MODE = true;
+                Settings.current.actionType = ActionType.Backup;
+                Settings.current.doAutoRunThisSession = false;
+                Settings.current.DirToBackupTo = @"E:\Backup\";
+                app.Start();
+                FormMain.CurrentBackupSet.Backup();
+
+                Assert.True(app.Control<Button>("buttonBackup").Enabled);
+                Assert.False(app.Control<Button>("buttonRestore").Enabled || app.Control<Button>("buttonSynch").Enabled);
+                Assert.False(app.Control<Button>("buttonLoadConfig").Enabled || app.Control<Button>("buttonSaveConfig").Enabled);
+            }
+        }
+
+        [Fact]
+        public void AnArchiveFolderTypedAsABareDriveInDriveToLocalModeIsTheProgramsDrive()
+        {
+            using (var app = new AppSession())
+            {
+                Settings.current.backupLocationType = BackupLocationType.BackupUSBDriveToLocal;
+                app.Start();
+                app.Control<TextBox>("textBoxDestination").Text = "E:";
+                Assert.True((bool)app.Call("UpdateSettings"));
+                Assert.Equal(Settings.AppDrive() + "\\", Settings.current.DirToBackupTo);
             }
         }
 

@@ -1,6 +1,10 @@
+using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -46,6 +50,14 @@ namespace AutomaticUSBBackup.Tests
 
                 app.Call("UpdateSettings");
                 Assert.Equal(new[] { app.TreePath(@"C:\data\sub") }, Settings.current.ItemsToBackup);
+
+                data.Toggle();
+                data.Toggle();
+                Assert.Equal(CheckBoxState.Checked, data.State);
+                data.Toggle();
+                ThreeStateTreeNode sub = (ThreeStateTreeNode)data.Nodes.Cast<TreeNode>().Single(n => n.Name == "sub");
+                sub.Toggle();
+                Assert.Equal(CheckBoxState.Checked, sub.State);
             }
         }
 
@@ -86,20 +98,32 @@ namespace AutomaticUSBBackup.Tests
         }
 
         [Fact]
-        public void AnsweringNoWhenVerifyingKeepsTheMissingItemInTheSavedItems()
+        public void ClosingTheVerifyWindowWhileItRunsAsksNothingAndRemovesNothing()
         {
             using (var app = new AppSession())
             {
-                app.Write(@"C:\data\a.txt", "a");
-                Settings.current.ItemsToBackup.AddRange(new[] { app.TreePath(@"C:\data"), app.TreePath(@"C:\gone") });
-                Settings.current.checkIfItemToBackupDoesNotExist = true;
+                Settings.current.ItemsToBackup.AddRange(new[] { app.TreePath(@"C:\gone1"), app.TreePath(@"C:\gone2") });
                 app.Start();
-                app.Answer = DialogResult.No;
-                app.Form.VerifyItemsToBackupExist();
+                var verify = new FormVerifyBackupItemsPaths(FormMain.CurrentBackupSet, new List<string>());
+                var worker = (BackgroundWorker)typeof(FormVerifyBackupItemsPaths).GetField("backgroundWorker1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(verify);
+                // The check is held at its first console line, after its first item, while the
+                // window is closed.
+                Monitor.Enter(Console.Out);
+                try
+                {
+                    verify.Show();
+                    Thread.Sleep(300);
+                    typeof(FormVerifyBackupItemsPaths).GetMethod("button1_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(verify, new object[] { null, EventArgs.Empty });
+                }
+                finally
+                {
+                    Monitor.Exit(Console.Out);
+                }
+                while (worker.IsBusy)
+                    Application.DoEvents();
 
-                Assert.Equal(new[] { "Warning" }, app.Boxes);
-                Settings.LoadDefaultConfig();
-                Assert.Contains(app.TreePath(@"C:\gone"), Settings.current.ItemsToBackup);
+                Assert.Empty(app.Boxes);
+                Assert.Equal(2, FormMain.CurrentBackupSet.ItemsToBackup.Count);
             }
         }
     }

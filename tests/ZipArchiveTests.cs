@@ -24,6 +24,10 @@ namespace AutomaticUSBBackup.Tests
             string extracted = Path.Combine(dir, "out", "file.txt");
             archive.Extract(@"docs\file.txt", extracted, false);
             Assert.Equal(File.ReadAllBytes(source), File.ReadAllBytes(extracted));
+
+            archive.AddFile(source, "", false);
+            archive.RemoveFile("file.txt");
+            Assert.Equal(new[] { "docs/file.txt" }, archive.GetFiles("", SearchOption.AllDirectories));
         }
 
         [Fact]
@@ -45,6 +49,7 @@ namespace AutomaticUSBBackup.Tests
             Assert.Contains(root + @"C\data\a.txt", archive.GetFiles(root, SearchOption.AllDirectories));
             Assert.Equal(new[] { root + @"C\" }, archive.GetDirectories(root, SearchOption.TopDirectoryOnly));
             Assert.True(archive.DirectoryExists(root + @"C\empty\"));
+            Assert.False(archive.DirectoryExists(root + @"empty\"));
             Assert.True(archive.FileExists(root + @"C\data\a.txt"));
             Assert.Equal(6, archive.FileLength(root + @"C\data\a.txt"));
             Assert.Equal(new DateTime(2020, 5, 6, 7, 8, 10), archive.GetDateOfFile(root + @"C\data\a.txt"));

@@ -307,8 +307,9 @@ namespace AutomaticUSBBackup
                     }
                     // From here on archivePath is the temp folder and physicalArchPath keeps the
                     // real location for rezipping. compressArchive is turned off so Archive works
-                    // on loose files. It is set back after rezipping, but an exception skips that,
-                    // and the setting then stays false.
+                    // on loose files. It is set back after rezipping; a stop or a missing item
+                    // sets it back without rezipping, so the zip keeps its state from before the
+                    // run. An exception skips both, and the setting then stays false.
                     archivePath = tempDir;
                     Settings.current.compressArchive = false;
                 }
@@ -402,6 +403,7 @@ namespace AutomaticUSBBackup
                         // file not exist any more, may be shared folder unplugged
                         _MainForm.hasError = ErrorType.Warning;
                         _MainForm.errorMessage = string.Format(Properties.Resources.ItemIsNotExist, S2);
+                        Settings.current.compressArchive = compressed;
                         _MainForm.Invoke(new ThreadDone(_MainForm.ThreadDone));
                         _MainForm._firstTimeCalculateSize = true;
                         return;
@@ -490,6 +492,7 @@ namespace AutomaticUSBBackup
                             if (_shouldStop)
                             {
                                 ResizeRecycleDir();
+                                Settings.current.compressArchive = compressed;
                                 _MainForm.Invoke(new ThreadDone(_MainForm.ThreadDone));
                                 return;
                             }
@@ -574,6 +577,7 @@ namespace AutomaticUSBBackup
                         if (_shouldStop)
                         {
                             ResizeRecycleDir();
+                            Settings.current.compressArchive = compressed;
                             _MainForm.Invoke(new ThreadDone(_MainForm.ThreadDone));
                             return;
                         }
@@ -855,6 +859,7 @@ namespace AutomaticUSBBackup
                             if (_shouldStop)
                             {
                                 ResizeRecycleDir();
+                                Settings.current.compressArchive = compressed;
                                 _MainForm.Invoke(new ThreadDone(_MainForm.ThreadDone));
                                 return;
                             }
@@ -881,6 +886,7 @@ namespace AutomaticUSBBackup
                         if (_shouldStop)
                         {
                             ResizeRecycleDir();
+                            Settings.current.compressArchive = compressed;
                             _MainForm.Invoke(new ThreadDone(_MainForm.ThreadDone));
                             return;
                         }
@@ -1029,6 +1035,7 @@ namespace AutomaticUSBBackup
                     }
                     if (_shouldStop)
                     {
+                        Settings.current.compressArchive = compressed;
                         _MainForm.Invoke(new ThreadDone(_MainForm.ThreadDone));
                         return;
                     }
@@ -1054,12 +1061,13 @@ namespace AutomaticUSBBackup
                         }
 
                         // overwrite is false here because any existing local file was already
-                        // moved to the recycle folder.
+                        // moved to the recycle folder; one that could not be saved there is kept.
                         if (backupArchive.CopyFileOutOf(archiveF, localF, false)) { filesCopied++; }
 
                         if (_shouldStop)
                         {
                             ResizeRecycleDir();
+                            Settings.current.compressArchive = compressed;
                             _MainForm.Invoke(new ThreadDone(_MainForm.ThreadDone));
                             return;
                         }
@@ -1104,7 +1112,7 @@ namespace AutomaticUSBBackup
             catch (Exception ex)
             {
                 _MainForm.Invoke(new Log(this._MainForm.ThreadsafeLog), ex.ToString(), true);
-                _MainForm.hasError = ErrorType.Warning;
+                _MainForm.hasError = ErrorType.Error;
                 _MainForm.errorMessage = ex.Message;
             }
             _MainForm.Invoke(new ThreadDone(_MainForm.ThreadDone));
@@ -1134,9 +1142,9 @@ namespace AutomaticUSBBackup
                 foreach (string B in _selectedItemsToRestore)
                 {
                     string archiveF = B;
-                    // Passes only the first archivePath.Length characters of the item, which is
-                    // the archive root part, to GetWorkgroupFromTreeview.
-                    string Workgroup = FileUtils.GetWorkgroupFromTreeview(archiveF.Substring(0, archivePath.Length));
+                    // The workgroup is the item's first folder below the archive root; the root
+                    // itself has none.
+                    string Workgroup = archiveF.Length > archivePath.Length ? FileUtils.GetWorkgroupFromTreeview(archiveF.Substring(archivePath.Length)) : "";
                     List<string> directoriesToCopy = new List<string>();
                     List<string> filesToCopy = new List<string>();
 
@@ -1300,7 +1308,8 @@ namespace AutomaticUSBBackup
 
         /// <summary>
         /// Copies a local file into the recycle tree, mirroring its path, then deletes the
-        /// original. The copy comes first, so a failed delete leaves both files and never neither.
+        /// original. The copy comes first, so a failed delete leaves both files and never neither,
+        /// and a failed copy leaves the original in place.
         /// </summary>
         private void MoveToRecycle(string fileToCopy, string destRecycleDir, string workgroup)
         { //works
@@ -1344,14 +1353,18 @@ namespace AutomaticUSBBackup
                 Microsoft.Experimental.IO.LongPathDirectory.CreateDirectory(destRecycleDir);
             }
             _MainForm.Invoke(new SetSafetyPrecaution(_MainForm.SetSafetyPrecaution), fileToCopy);
-            FileCopy(fileToCopy, destRec, false);
+            bool saved = FileCopy(fileToCopy, destRec, false);
             // It trims right after each saved copy so the recycle folder cannot grow far past its
             // limit during a long run.
             ResizeRecycleDir();
             try
             {
-                Microsoft.Experimental.IO.LongPathFile.SetAttributes(fileToCopy, System.IO.FileAttributes.Normal);
-                Microsoft.Experimental.IO.LongPathFile.Delete(fileToCopy);
+                // A file that could not be saved is kept where it is.
+                if (saved)
+                {
+                    Microsoft.Experimental.IO.LongPathFile.SetAttributes(fileToCopy, System.IO.FileAttributes.Normal);
+                    Microsoft.Experimental.IO.LongPathFile.Delete(fileToCopy);
+                }
             }
             catch (Exception ex)
             {

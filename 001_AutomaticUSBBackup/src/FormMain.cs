@@ -436,8 +436,10 @@ namespace AutomaticUSBBackup
             int y = _buttonBorder;
             Pen pen = new Pen(Color.FromArgb(167, 166, 170));
             e.Graphics.DrawLine(pen, new Point(0, y), new Point(this.Width, y));
+            pen.Dispose();
             pen = new Pen(Color.FromArgb(254, 254, 254));
             e.Graphics.DrawLine(pen, new Point(0, y + 1), new Point(this.Width, y + 1));
+            pen.Dispose();
         }
 
         /// <summary>
@@ -566,19 +568,23 @@ namespace AutomaticUSBBackup
 
             // Setting these Checked values raises the action radio button handlers.
             // prevRadioButton keeps them from prompting when the value matches the last accepted
-            // action.
+            // action, so it is set to the stored action first: a stored action is already accepted.
             switch (Settings.current.actionType)
             {
                 case ActionType.Prompt:
+                    prevRadioButton = radioButtonPrompt;
                     radioButtonPrompt.Checked = true;
                     break;
                 case ActionType.Backup:
+                    prevRadioButton = radioButtonBackup;
                     radioButtonBackup.Checked = true;
                     break;
                 case ActionType.Restore:
+                    prevRadioButton = radioButtonRestore;
                     radioButtonRestore.Checked = true;
                     break;
                 case ActionType.Sync:
+                    prevRadioButton = radioButtonSyncAuto;
                     radioButtonSyncAuto.Checked = true;
                     break;
             }
@@ -631,8 +637,8 @@ namespace AutomaticUSBBackup
             {
                 // In drive-to-local mode the first three characters of the typed path are replaced
                 // by AppDrive(). For example, "E:\\Archive" becomes AppDrive() + "Archive\\". Text
-                // shorter than three characters makes Substring throw ArgumentOutOfRangeException.
-                Settings.current.DirToBackupTo = Settings.AppDrive() + FileUtils.StripLastSlash(textBoxDestination.Text.Substring(3)) + "\\";
+                // of three characters or fewer, such as "E:", gives the drive root.
+                Settings.current.DirToBackupTo = FileUtils.StripLastSlash(Settings.AppDrive() + textBoxDestination.Text.Substring(Math.Min(3, textBoxDestination.Text.Length))) + "\\";
             }
             else
             {
@@ -1042,15 +1048,18 @@ namespace AutomaticUSBBackup
             toolStripMenuItemQuit.Text = "Stop";
         }
         /// <summary>
-        /// This restores the idle button state and disables Stop.
+        /// This restores the idle button state and disables Stop. In locked mode only the button
+        /// for the configured action comes back, and Sync only where the licence allows it, as at
+        /// startup.
         /// </summary>
         public void EnableButtons()
         {
-            buttonBackup.Enabled = true;
-            buttonRestore.Enabled = true;
-            buttonSaveConfig.Enabled = true;
-            buttonSynch.Enabled = true;
-            buttonLoadConfig.Enabled = true;
+            bool locked = Settings.current.allowUserToEnter_ADVANCED_MODE;
+            buttonBackup.Enabled = !locked || Settings.current.actionType == ActionType.Backup;
+            buttonRestore.Enabled = !locked || Settings.current.actionType == ActionType.Restore;
+            buttonSaveConfig.Enabled = !locked;
+            buttonSynch.Enabled = (!locked || Settings.current.actionType == ActionType.Sync) && radioButtonSyncAuto.Enabled;
+            buttonLoadConfig.Enabled = !locked;
             buttonQuit.Enabled = true;
             buttonStop.Enabled = false;
            
@@ -1361,7 +1370,12 @@ namespace AutomaticUSBBackup
 				Settings.LoadConfig(dlgOpenFile.FileName, false);
 			}
 			// The form is refreshed and the estimate restarted even when the dialog is cancelled.
-			// RunWorkerAsync throws InvalidOperationException if the worker is still busy.
+			// A running estimate is cancelled first, as before every action.
+            while (_currentBackupSet.backgroundWorkerAddFiles.IsBusy)
+            {
+                _currentBackupSet.backgroundWorkerAddFiles.CancelAsync();
+                Application.DoEvents();
+            }
 			UpdateForm();        
             _currentBackupSet.backgroundWorkerAddFiles.RunWorkerAsync();
         }

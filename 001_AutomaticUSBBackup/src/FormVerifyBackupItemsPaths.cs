@@ -75,11 +75,13 @@ namespace AutomaticUSBBackup
         }
 
         /// <summary>
-        /// This does the actual work of calling VerifyBackupsetItemsExist()
+        /// This does the actual work of calling VerifyBackupsetItemsExist(). A run stopped by the
+        /// close button is reported as cancelled, so its partial list is not acted on.
         /// </summary>
         private void reverifyItemsThread(object sender, DoWorkEventArgs e)
         {
             VerifyBackupsetItemsExist();
+            e.Cancel = backgroundWorker1.CancellationPending;
         }
 
         /// <summary>

@@ -249,10 +249,17 @@ namespace AutomaticUSBBackup
             {
                 try
                 {
-                    // Get the configuration file and load the settings.
+                    // Get the configuration file and load the settings. The file is closed even
+                    // when it cannot be read, so it can be saved again.
                     FileStream fs = new FileStream(filename, FileMode.Open);
-                    current = (Settings)serializer.Deserialize(fs);
-                    fs.Close();
+                    try
+                    {
+                        current = (Settings)serializer.Deserialize(fs);
+                    }
+                    finally
+                    {
+                        fs.Close();
+                    }
                     // Logging here uses the flags of the settings just loaded.
                     Log(Resources.LoadedConfigFile + filename, false);
                     current.currentProgramPath = Settings.DataPath();
@@ -297,11 +304,16 @@ namespace AutomaticUSBBackup
             // Save the settings data
             FileStream fs = new FileStream(fullFileName, FileMode.Create);
             TextWriter w = new StreamWriter(fs);
-            serializer.Serialize(w, settingsToSave);
-            Log(Resources.SavedConfig + fullFileName, false);
-
-            w.Close();
-            fs.Close();
+            try
+            {
+                serializer.Serialize(w, settingsToSave);
+                Log(Resources.SavedConfig + fullFileName, false);
+            }
+            finally
+            {
+                w.Close();
+                fs.Close();
+            }
         }
         /// <summary>
         /// Updates all the machineName stored in config-*.XML to current machine name.
@@ -315,8 +327,20 @@ namespace AutomaticUSBBackup
             foreach (string ConfigFilename in TempFiles)
             {
                 FileStream fs = new FileStream(ConfigFilename, FileMode.Open);
-                Settings tempSettings = (Settings)serializer.Deserialize(fs);
-                fs.Close();
+                Settings tempSettings;
+                try
+                {
+                    tempSettings = (Settings)serializer.Deserialize(fs);
+                }
+                catch (InvalidOperationException)
+                {
+                    // An unreadable file is skipped, so the others are still updated.
+                    continue;
+                }
+                finally
+                {
+                    fs.Close();
+                }
 
                 tempSettings.lastSyncMachineName = Environment.MachineName;
                 Settings.SaveConfig(ConfigFilename, tempSettings);

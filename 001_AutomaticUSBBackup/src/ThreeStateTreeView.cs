@@ -152,10 +152,11 @@ namespace AutomaticUSBBackup
                     this.Checked = this.State != CheckBoxState.Unchecked;
                     MakeChildrenHaveState(CheckBoxState.Indeterminate);
                     break;                
+                // Unchecking a node unchecks its whole subtree.
                 case CheckBoxState.Checked:
                     this.State = CheckBoxState.Unchecked;
                     this.Checked = this.State != CheckBoxState.Unchecked;
-                    MakeChildrenHaveState(CheckBoxState.Indeterminate);
+                    MakeChildrenHaveState(CheckBoxState.Unchecked);
                     break;
                 case CheckBoxState.Indeterminate:
                     // For a directory that's partially checked, now we need to recursively, all the

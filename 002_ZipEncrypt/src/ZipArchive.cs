@@ -239,7 +239,7 @@ namespace ZipEncrypt
 
 				foreach (var item in results)
 				{
-					if (ConvertBackSlashesToForwardSlashes(item).Contains(directoryName))
+					if (ConvertBackSlashesToForwardSlashes(item).StartsWith(directoryName))
 					{
 						return true;
 					}
@@ -420,7 +420,9 @@ namespace ZipEncrypt
 		{
 			pathFileToDelete = ConvertBackSlashesToForwardSlashes(pathFileToDelete);
 
-			string directoryPart = System.IO.Path.GetDirectoryName(pathFileToDelete) + @"\";
+			// A file at the root has no folder, so its prefix stays empty.
+			string directoryPart = System.IO.Path.GetDirectoryName(pathFileToDelete);
+			directoryPart = directoryPart.Length > 0 ? directoryPart + @"\" : "";
 			string filePart = System.IO.Path.GetFileName(pathFileToDelete);
 
 			using (ZipFileEnhanced out1 = new ZipFileEnhanced(_fileName, _password))
