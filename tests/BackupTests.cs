@@ -169,6 +169,7 @@ namespace AutomaticUSBBackup.Tests
                     else
                         FormMain.CurrentBackupSet.Sync();
                     Assert.True(Settings.current.compressArchive, action);
+                    Directory.Delete(Path.Combine(Path.GetTempPath(), "usb_bak"), true);
                 }
         }
 
