@@ -441,7 +441,7 @@ namespace AutomaticUSBBackup
                                 // not trust
                                 if (!Settings.current.SyncFileTimeWarning)
                                 {
-                                    if (t.TotalSeconds > 2)//Used to be backed up after
+                                    if (t.TotalSeconds > Settings._TIME_TWO_ITEMS_CONSIDERED_IDENTICAL_SO_SKIP_COPY_SEC)//Used to be backed up after
                                     {
                                         _MainForm.Invoke(new ActiveFile(this._MainForm.ActiveFile), F);
                                         MoveToRecycleFromArchive(backupArchive, archiveF, recycleDir);
@@ -452,7 +452,7 @@ namespace AutomaticUSBBackup
                                 else
                                 {
                                     // don't change archive if archive file seems to be more new 
-                                    if (t.TotalMinutes <= 20 && t.TotalSeconds > 2)
+                                    if (t.TotalMinutes <= Settings._TIME_TWO_ITEMS_CONSIDERED_DIFFERENT_IN_SYNC_MIN && t.TotalSeconds > Settings._TIME_TWO_ITEMS_CONSIDERED_IDENTICAL_SO_SKIP_COPY_SEC)
                                     {
                                         DateTime systemTime = Microsoft.Experimental.IO.LongPathFile.GetLastWriteTime(F);
                                         long systemSize = Microsoft.Experimental.IO.LongPathFile.GetFileLength(F);
@@ -472,7 +472,7 @@ namespace AutomaticUSBBackup
                                         }
 
                                     }
-                                    else if (t.TotalMinutes > 20) // system file is too new, probably a new one
+                                    else if (t.TotalMinutes > Settings._TIME_TWO_ITEMS_CONSIDERED_DIFFERENT_IN_SYNC_MIN) // system file is too new, probably a new one
                                     {
                                         MoveToRecycleFromArchive(backupArchive, archiveF, recycleDir);
                                         _MainForm.Invoke(new ActiveFile(this._MainForm.ActiveFile), F);
@@ -521,7 +521,7 @@ namespace AutomaticUSBBackup
                             // not trust
                             if (!Settings.current.SyncFileTimeWarning)
                             {
-                                if (t.TotalSeconds > 2)
+                                if (t.TotalSeconds > Settings._TIME_TWO_ITEMS_CONSIDERED_IDENTICAL_SO_SKIP_COPY_SEC)
                                 {
                                     _MainForm.Invoke(new ActiveFile(this._MainForm.ActiveFile), localF);
                                     _MainForm.Invoke(new ActiveFile(this._MainForm.ActiveFile), localF);
@@ -533,7 +533,7 @@ namespace AutomaticUSBBackup
                             else
                             {
                                 // don't change archive if local file seems to be more new 
-                                if (t.TotalMinutes <= 20 && t.TotalSeconds > 2)
+                                if (t.TotalMinutes <= Settings._TIME_TWO_ITEMS_CONSIDERED_DIFFERENT_IN_SYNC_MIN && t.TotalSeconds > Settings._TIME_TWO_ITEMS_CONSIDERED_IDENTICAL_SO_SKIP_COPY_SEC)
                                 {
                                     DateTime systemTime = Microsoft.Experimental.IO.LongPathFile.GetLastWriteTime(localF);
                                     long systemSize = Microsoft.Experimental.IO.LongPathFile.GetFileLength(localF);
@@ -553,7 +553,7 @@ namespace AutomaticUSBBackup
                                     }
 
                                 }
-                                else if (t.TotalMinutes > 20)
+                                else if (t.TotalMinutes > Settings._TIME_TWO_ITEMS_CONSIDERED_DIFFERENT_IN_SYNC_MIN)
                                 {
                                     _MainForm.Invoke(new ActiveFile(this._MainForm.ActiveFile), localF);
                                     MoveToRecycle(localF, recycleDir, Workgroup);
@@ -833,7 +833,7 @@ namespace AutomaticUSBBackup
                                 else if (Settings.current.backupType == BackupType.Full || Settings.current.backupType == BackupType.Mirror)
                                 {
                                     TimeSpan t = Microsoft.Experimental.IO.LongPathFile.GetLastWriteTime(F).Subtract(backupArchive.GetDateOfFile(archiveF));
-                                    if (t.TotalSeconds > 2)//for some reason this is off by 1 seconds when copyd... Have a max OFF FAT32 of 3 seconds?
+                                    if (t.TotalSeconds > Settings._TIME_TWO_ITEMS_CONSIDERED_IDENTICAL_SO_SKIP_COPY_SEC)//for some reason this is off by 1 seconds when copyd... Have a max OFF FAT32 of 3 seconds?
                                     {
                                         _MainForm.Invoke(new CopyAction(this._MainForm.CopyAction));
                                         _MainForm.Invoke(new ActiveFile(this._MainForm.ActiveFile), F);
@@ -1337,10 +1337,10 @@ namespace AutomaticUSBBackup
             }
             //Condense
             int destRecTest = destRecycleDir.Length + sArr[sArr.Length - 1].Length;
-            if (destRecTest > 32000)
+            if (destRecTest > Settings._MAX_PATH_CHARS)
             {
                 _MainForm.Invoke(new Log(this._MainForm.ThreadsafeLog), string.Format(Properties.Resources.PathTooLongInRecycle, destRecycleDir), false);
-                destRecycleDir = destRecycleDir.Substring(0, 32000 - 1 - sArr[sArr.Length - 1].Length);
+                destRecycleDir = destRecycleDir.Substring(0, Settings._MAX_PATH_CHARS - 1 - sArr[sArr.Length - 1].Length);
             }
 
             if (!destRecycleDir.EndsWith("\\"))
@@ -1399,9 +1399,9 @@ namespace AutomaticUSBBackup
 
             //Condense
             int destRecTest = destRecycleDir.Length + sArr[sArr.Length - 1].Length;
-            if (destRecTest > 32000)
+            if (destRecTest > Settings._MAX_PATH_CHARS)
             {
-                destRecycleDir = destRecycleDir.Substring(0, 32000 - 1 - sArr[sArr.Length - 1].Length);
+                destRecycleDir = destRecycleDir.Substring(0, Settings._MAX_PATH_CHARS - 1 - sArr[sArr.Length - 1].Length);
             }
 
             if (!destRecycleDir.EndsWith("\\"))
@@ -1454,12 +1454,12 @@ namespace AutomaticUSBBackup
         private bool FileCopy(string source, string destination, bool overwrite)
         { //works
             bool success = false;
-            if (source.Length > 32000)
+            if (source.Length > Settings._MAX_PATH_CHARS)
             {
                 _MainForm.Invoke(new Log(this._MainForm.ThreadsafeLog), string.Format(Properties.Resources.FileNameOrPathTooLongForWindows, source), false);
                 return success;
             }
-            if (destination.Length > 32000)
+            if (destination.Length > Settings._MAX_PATH_CHARS)
             {
                 _MainForm.Invoke(new Log(this._MainForm.ThreadsafeLog), string.Format(Properties.Resources.FileNameOrPathTooLongForWindows, destination), false);
                 return success;

@@ -676,8 +676,8 @@ namespace AutomaticUSBBackup
             {
                 // These fallback values are 256 MB for the recycle size and 4 seconds for the
                 // start delay.
-                Settings.current.RecycleSizeMB = 256;
-                Settings.current.secondsBeforeStart = 4;
+                Settings.current.RecycleSizeMB = Settings._DEFAULT_RECYCLE_SIZE_MB;
+                Settings.current.secondsBeforeStart = Settings._DEFAULT_SECONDS_BEFORE_START;
             }
 
             Settings.current.useCustomColors = checkBoxUseCustomColors.Checked;

@@ -33,8 +33,8 @@ namespace AutomaticUSBBackup
 
     public static bool HandleRunningInstance(Process instance)
     {
-      // 1 is SW_SHOWNORMAL, restoring a minimized window before it is brought forward.
-      SingleInstance.ShowWindowAsync(instance.MainWindowHandle, 1);
+      // SW_SHOWNORMAL restores a minimized window before it is brought forward.
+      SingleInstance.ShowWindowAsync(instance.MainWindowHandle, WS_SHOWNORMAL);
       return SingleInstance.SetForegroundWindow(instance.MainWindowHandle);
     }
 
