@@ -280,16 +280,16 @@ namespace AutomaticUSBBackup
             if (Settings.current.currentlyShowingAdvancedOptions)
             {
                 panelMain.Visible = false;
-                this.BackgroundImage = (Bitmap)(AutomaticUSBBackup.Properties.Resources.wizard_bg2);
+                this.BackgroundImage = AutomaticUSBBackup.Properties.Resources.wizard_bg2;
             }
             else
             {
                 panelMain.Visible = true; 
-                this.BackgroundImage = (Bitmap)(AutomaticUSBBackup.Properties.Resources.wizard_bg);
+                this.BackgroundImage = AutomaticUSBBackup.Properties.Resources.wizard_bg;
             }
             
            
-            pictureBoxStatus.Image = (Bitmap)(AutomaticUSBBackup.Properties.Resources.status_idle);
+            pictureBoxStatus.Image = AutomaticUSBBackup.Properties.Resources.status_idle;
             labelStatus.Text = AutomaticUSBBackup.Properties.Resources.Idle;
 
             SetVersionDisplay();
@@ -329,7 +329,7 @@ namespace AutomaticUSBBackup
             {
                 tabControlAdvanced.Visible = false;
                 panelMain.Visible = true;
-                this.BackgroundImage = (Bitmap)(AutomaticUSBBackup.Properties.Resources.wizard_bg);
+                this.BackgroundImage = AutomaticUSBBackup.Properties.Resources.wizard_bg;
 
                 buttonBackup.Enabled = false;
                 buttonSynch.Enabled = false;
@@ -850,12 +850,12 @@ namespace AutomaticUSBBackup
                 if (checkBoxAdvanced.Checked)
                 {
                     panelMain.Visible = false;
-                    this.BackgroundImage = (Bitmap)(AutomaticUSBBackup.Properties.Resources.wizard_bg2);
+                    this.BackgroundImage = AutomaticUSBBackup.Properties.Resources.wizard_bg2;
                 }
                 else
                 {
                     panelMain.Visible = true; 
-                    this.BackgroundImage = (Bitmap)(AutomaticUSBBackup.Properties.Resources.wizard_bg);
+                    this.BackgroundImage = AutomaticUSBBackup.Properties.Resources.wizard_bg;
                 }
                 this.Refresh();
             }
@@ -998,7 +998,7 @@ namespace AutomaticUSBBackup
             if (!_currentRealtime)
             {
                 labelStatusAdvanced.Text = AutomaticUSBBackup.Properties.Resources.StatusInitializing; //"Status: Initializing";
-                pictureBoxStatus.Image = (Bitmap)(AutomaticUSBBackup.Properties.Resources.status_idle);
+                pictureBoxStatus.Image = AutomaticUSBBackup.Properties.Resources.status_idle;
                 labelStatus.Text = AutomaticUSBBackup.Properties.Resources.Idle;
                 progressBarFilesAuto.Style = ProgressBarStyle.Continuous;
                 progressBarFiles.Style = ProgressBarStyle.Continuous;
@@ -1101,7 +1101,7 @@ namespace AutomaticUSBBackup
                  progressBarFilesAuto.Value = 0;
                  progressBarFiles.Value = 0;
                  labelStatusAdvanced.Text = AutomaticUSBBackup.Properties.Resources.Status;
-                 pictureBoxStatus.Image = (Bitmap)(AutomaticUSBBackup.Properties.Resources.status_idle);
+                 pictureBoxStatus.Image = AutomaticUSBBackup.Properties.Resources.status_idle;
                  labelStatus.Text = AutomaticUSBBackup.Properties.Resources.Idle;
                  labelFilesRemaining.Text = "0";
                  labelFilesRemainingAdv.Text = AutomaticUSBBackup.Properties.Resources.FilesRemaining + "0";
@@ -1429,13 +1429,13 @@ namespace AutomaticUSBBackup
                 progressBarFiles.Value = 0;
                 progressBarFilesAuto.Value = 0;
                 labelStatusAdvanced.Text = AutomaticUSBBackup.Properties.Resources.Status + AutomaticUSBBackup.Properties.Resources.PerformingSync;
-                pictureBoxStatus.Image = (Bitmap)(AutomaticUSBBackup.Properties.Resources.status_sync);
+                pictureBoxStatus.Image = AutomaticUSBBackup.Properties.Resources.status_sync;
                 labelStatus.Text = AutomaticUSBBackup.Properties.Resources.Sync;
             }
             else
             {
                 labelStatusAdvanced.Text = AutomaticUSBBackup.Properties.Resources.Status + AutomaticUSBBackup.Properties.Resources.statusRealtime;
-                pictureBoxStatus.Image = (Bitmap)(AutomaticUSBBackup.Properties.Resources.status_sync);
+                pictureBoxStatus.Image = AutomaticUSBBackup.Properties.Resources.status_sync;
                 labelStatus.Text = AutomaticUSBBackup.Properties.Resources.Sync;
                 labelFilesRemaining.Text = AutomaticUSBBackup.Properties.Resources.na;
                 labelFilesRemainingAdv.Text = AutomaticUSBBackup.Properties.Resources.FilesRemaining + AutomaticUSBBackup.Properties.Resources.na;
@@ -1497,7 +1497,7 @@ namespace AutomaticUSBBackup
             {
                 labelStatusAdvanced.Text = AutomaticUSBBackup.Properties.Resources.Status+AutomaticUSBBackup.Properties.Resources.PerformingBackup;
 
-                pictureBoxStatus.Image = (Bitmap)(AutomaticUSBBackup.Properties.Resources.status_backup);
+                pictureBoxStatus.Image = AutomaticUSBBackup.Properties.Resources.status_backup;
                 labelStatus.Text = AutomaticUSBBackup.Properties.Resources.Backup;
 
                 labelFilesRemaining.Text = String.Format("[{0}]", AutomaticUSBBackup.Properties.Resources.Calculating);
@@ -1507,7 +1507,7 @@ namespace AutomaticUSBBackup
             {
                 labelStatusAdvanced.Text = AutomaticUSBBackup.Properties.Resources.Status + AutomaticUSBBackup.Properties.Resources.statusRealtime;
                
-                pictureBoxStatus.Image = (Bitmap)(AutomaticUSBBackup.Properties.Resources.status_backup);
+                pictureBoxStatus.Image = AutomaticUSBBackup.Properties.Resources.status_backup;
                 labelStatus.Text = AutomaticUSBBackup.Properties.Resources.Backup;
 
                 labelFilesRemaining.Text = AutomaticUSBBackup.Properties.Resources.na;
@@ -1605,7 +1605,7 @@ namespace AutomaticUSBBackup
                 progressBarFiles.Value = 0;
                 progressBarFilesAuto.Value = 0;
                 labelStatusAdvanced.Text = AutomaticUSBBackup.Properties.Resources.Status+AutomaticUSBBackup.Properties.Resources.PerformingRestore;
-                pictureBoxStatus.Image = (Bitmap)(AutomaticUSBBackup.Properties.Resources.status_restore);
+                pictureBoxStatus.Image = AutomaticUSBBackup.Properties.Resources.status_restore;
                 labelStatus.Text = AutomaticUSBBackup.Properties.Resources.Restore;
              
 
@@ -1639,7 +1639,7 @@ namespace AutomaticUSBBackup
             _currentBackupSet.RequestStop();
             Application.DoEvents(); //So "status: initalizing" gets reported faster
             labelStatusAdvanced.Text = AutomaticUSBBackup.Properties.Resources.Status+AutomaticUSBBackup.Properties.Resources.Idle;
-            pictureBoxStatus.Image = (Bitmap)(AutomaticUSBBackup.Properties.Resources.status_idle);
+            pictureBoxStatus.Image = AutomaticUSBBackup.Properties.Resources.status_idle;
             labelStatus.Text = AutomaticUSBBackup.Properties.Resources.Idle;
             Settings.Log(AutomaticUSBBackup.Properties.Resources.StopClicked, false);
 
@@ -1684,7 +1684,7 @@ namespace AutomaticUSBBackup
             progressBarFilesAuto.Value = 0;
             Settings.SaveDefaultConfig();
             labelStatusAdvanced.Text = AutomaticUSBBackup.Properties.Resources.Status+AutomaticUSBBackup.Properties.Resources.PerformingRestore;
-            pictureBoxStatus.Image = (Bitmap)(AutomaticUSBBackup.Properties.Resources.status_restore);
+            pictureBoxStatus.Image = AutomaticUSBBackup.Properties.Resources.status_restore;
             labelStatus.Text = AutomaticUSBBackup.Properties.Resources.Restore;
             _currentAction = ActionType.Restore;
             _currentBackupSet._doActionType = ActionType.Restore;
@@ -1937,7 +1937,7 @@ namespace AutomaticUSBBackup
                 if (radioButtonBackupUSBDriveToLocal.Checked)
                 {
                     radioButtonBackupUSBDriveToLocal.Checked = false;
-                    ((RadioButton)radioButtonBackupLocalFilesToUSB).Checked = true;
+                    radioButtonBackupLocalFilesToUSB.Checked = true;
                 }
                 else
                 {
