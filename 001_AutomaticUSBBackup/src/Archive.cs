@@ -209,8 +209,7 @@ namespace AutomaticUSBBackup
         {
             if (path.Length >= _path.Length)
             {
-                string z = path.Substring(_path.Length);
-                return z;
+                return path.Substring(_path.Length);
             }
             else
                 return "";

@@ -1139,9 +1139,8 @@ namespace AutomaticUSBBackup
                 Archive backupArchive = new Archive(archivePath,
                                                      Settings.current.compressArchive,
                                                      FileUtils.Decrypt(Settings.current.password));
-                foreach (string B in _selectedItemsToRestore)
+                foreach (string archiveF in _selectedItemsToRestore)
                 {
-                    string archiveF = B;
                     // The workgroup is the item's first folder below the archive root; the root
                     // itself has none.
                     string Workgroup = archiveF.Length > archivePath.Length ? FileUtils.GetWorkgroupFromTreeview(archiveF.Substring(archivePath.Length)) : "";

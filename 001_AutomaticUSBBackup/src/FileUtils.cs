@@ -574,10 +574,9 @@ namespace AutomaticUSBBackup {
                 int count = 0;
                 int start = 0;
                 bool quit = false;
-                int mnm1 = -1;
                 while (!quit) {
                     int index = localD.IndexOf("\\", start);
-                    if (index == mnm1)
+                    if (index == -1)
                         quit = true;
                     else {
                         start = index + 1;
@@ -715,15 +714,14 @@ namespace AutomaticUSBBackup {
             }
             base.OnAfterCheck(e);
             if (UseThreeStateCheckBoxes == true) {
-                ThreeStateTreeNode TSTN2 = e.Node as ThreeStateTreeNode;
                 switch (e.Action) {
                     case TreeViewAction.Unknown: // Do nothing
                         break;
                     case TreeViewAction.ByKeyboard: // Toggle state
-                        TSTN2.Toggle();
+                        TSTN.Toggle();
                         break;
                     case TreeViewAction.ByMouse: // Toggle state
-                        TSTN2.Toggle();
+                        TSTN.Toggle();
                         break;
                     case TreeViewAction.Collapse: // Do nothing
                         break;

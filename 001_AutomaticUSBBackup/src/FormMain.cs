@@ -1824,10 +1824,7 @@ namespace AutomaticUSBBackup
 
         private void buttonDeletedBrowse_Click(object sender, EventArgs e)
         {
-            string path;
-
-            path = Settings.current.DirRecycle;
-            Process.Start(path);
+            Process.Start(Settings.current.DirRecycle);
         }
 
         private void buttonExploreArchive_Click(object sender, EventArgs e)

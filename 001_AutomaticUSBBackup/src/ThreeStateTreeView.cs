@@ -142,9 +142,8 @@ namespace AutomaticUSBBackup
             ThreeStateTreeView treeView = this.TreeView as ThreeStateTreeView;
 
             treeView.BeginUpdate();
-            CheckBoxState curState = fromState;
             // Handle which State gets set for each existing State    
-            switch (curState)
+            switch (fromState)
             {
                 // Checking a node sets its whole subtree to Indeterminate, not to Checked.
                 case CheckBoxState.Unchecked:

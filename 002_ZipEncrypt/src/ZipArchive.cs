@@ -297,9 +297,7 @@ namespace ZipEncrypt
 
 				// The zip format stores a DOS timestamp, so the value has two-second resolution
 				// and no time zone.
-				ZipEntry ze = out1.GetEntry(file);
-
-				return ze.DateTime;
+				return out1.GetEntry(file).DateTime;
 			}
 		}
 
