@@ -300,10 +300,10 @@ namespace AutomaticUSBBackup
 
                     if (Microsoft.Experimental.IO.LongPathFile.Exists(archivePath + "archive.zip"))
                     {
-                        ICSharpCode.SharpZipLib.Zip.FastZip bzipper = new ICSharpCode.SharpZipLib.Zip.FastZip();
-                        bzipper.CreateEmptyDirectories = true;
-                        bzipper.Password = FileUtils.Decrypt(Settings.current.password);
-                        bzipper.ExtractZip(archivePath + "archive.zip", tempDir, ICSharpCode.SharpZipLib.Zip.FastZip.Overwrite.Always, null, "", "", true);
+                        ICSharpCode.SharpZipLib.Zip.FastZip fastZip = new ICSharpCode.SharpZipLib.Zip.FastZip();
+                        fastZip.CreateEmptyDirectories = true;
+                        fastZip.Password = FileUtils.Decrypt(Settings.current.password);
+                        fastZip.ExtractZip(archivePath + "archive.zip", tempDir, ICSharpCode.SharpZipLib.Zip.FastZip.Overwrite.Always, null, "", "", true);
                     }
                     // From here on archivePath is the temp folder and physicalArchPath keeps the
                     // real location for rezipping. compressArchive is turned off so Archive works
@@ -617,9 +617,9 @@ namespace AutomaticUSBBackup
                     _MainForm.Invoke(new UpdateProgressBar(this._MainForm.UpdateProgressBar),
                                     _progressBytes, _progressFiles, filesCopied, Properties.Resources.Compressing);
 
-                    ICSharpCode.SharpZipLib.Zip.FastZip bzipper = new ICSharpCode.SharpZipLib.Zip.FastZip();
-                    bzipper.CreateEmptyDirectories = true;
-                    bzipper.Password = FileUtils.Decrypt(Settings.current.password);
+                    ICSharpCode.SharpZipLib.Zip.FastZip fastZip = new ICSharpCode.SharpZipLib.Zip.FastZip();
+                    fastZip.CreateEmptyDirectories = true;
+                    fastZip.Password = FileUtils.Decrypt(Settings.current.password);
                     // The old zip is deleted before writing, and the read-only attribute is
                     // cleared first so the delete succeeds.
                     if (Microsoft.Experimental.IO.LongPathFile.Exists(physicalArchPath + "archive.zip"))
@@ -627,7 +627,7 @@ namespace AutomaticUSBBackup
                         Microsoft.Experimental.IO.LongPathFile.SetAttributes(physicalArchPath + "archive.zip", FileAttributes.Normal);
                         Microsoft.Experimental.IO.LongPathFile.Delete(physicalArchPath + "archive.zip");
                     }
-                    bzipper.CreateZip(physicalArchPath + "archive.zip", tempDir, true, "");
+                    fastZip.CreateZip(physicalArchPath + "archive.zip", tempDir, true, "");
                     Settings.current.compressArchive = true;
                 }
 
@@ -702,10 +702,10 @@ namespace AutomaticUSBBackup
 
                     if (Microsoft.Experimental.IO.LongPathFile.Exists(archivePath + "archive.zip"))
                     {
-                        ICSharpCode.SharpZipLib.Zip.FastZip bzipper = new ICSharpCode.SharpZipLib.Zip.FastZip();
-                        bzipper.CreateEmptyDirectories = true;
-                        bzipper.Password = FileUtils.Decrypt(Settings.current.password);
-                        bzipper.ExtractZip(archivePath + "archive.zip", tempDir, ICSharpCode.SharpZipLib.Zip.FastZip.Overwrite.Always, null, "", "", true);
+                        ICSharpCode.SharpZipLib.Zip.FastZip fastZip = new ICSharpCode.SharpZipLib.Zip.FastZip();
+                        fastZip.CreateEmptyDirectories = true;
+                        fastZip.Password = FileUtils.Decrypt(Settings.current.password);
+                        fastZip.ExtractZip(archivePath + "archive.zip", tempDir, ICSharpCode.SharpZipLib.Zip.FastZip.Overwrite.Always, null, "", "", true);
                     }
                     archivePath = tempDir;
                     Settings.current.compressArchive = false;
@@ -915,15 +915,15 @@ namespace AutomaticUSBBackup
                     _MainForm.Invoke(new UpdateProgressBar(this._MainForm.UpdateProgressBar),
                                     _progressBytes, _progressFiles, filesCopied, Properties.Resources.Compressing);
 
-                    ICSharpCode.SharpZipLib.Zip.FastZip bzipper = new ICSharpCode.SharpZipLib.Zip.FastZip();
-                    bzipper.CreateEmptyDirectories = true;
-                    bzipper.Password = FileUtils.Decrypt(Settings.current.password);
+                    ICSharpCode.SharpZipLib.Zip.FastZip fastZip = new ICSharpCode.SharpZipLib.Zip.FastZip();
+                    fastZip.CreateEmptyDirectories = true;
+                    fastZip.Password = FileUtils.Decrypt(Settings.current.password);
                     if (Microsoft.Experimental.IO.LongPathFile.Exists(physicalArchPath + "archive.zip"))
                     {
                         Microsoft.Experimental.IO.LongPathFile.SetAttributes(physicalArchPath + "archive.zip", FileAttributes.Normal);
                         Microsoft.Experimental.IO.LongPathFile.Delete(physicalArchPath + "archive.zip");
                     }
-                    bzipper.CreateZip(physicalArchPath + "archive.zip", tempDir, true, null);
+                    fastZip.CreateZip(physicalArchPath + "archive.zip", tempDir, true, null);
                     Settings.current.compressArchive = true;
                 }
 
@@ -996,10 +996,10 @@ namespace AutomaticUSBBackup
                     //Store position of archive
                     if (Microsoft.Experimental.IO.LongPathFile.Exists(archivePath + "archive.zip"))
                     {
-                        ICSharpCode.SharpZipLib.Zip.FastZip bzipper = new ICSharpCode.SharpZipLib.Zip.FastZip();
-                        bzipper.CreateEmptyDirectories = true;
-                        bzipper.Password = FileUtils.Decrypt(Settings.current.password);
-                        bzipper.ExtractZip(archivePath + "archive.zip", tempDir, ICSharpCode.SharpZipLib.Zip.FastZip.Overwrite.Always, null, "", "", true);
+                        ICSharpCode.SharpZipLib.Zip.FastZip fastZip = new ICSharpCode.SharpZipLib.Zip.FastZip();
+                        fastZip.CreateEmptyDirectories = true;
+                        fastZip.Password = FileUtils.Decrypt(Settings.current.password);
+                        fastZip.ExtractZip(archivePath + "archive.zip", tempDir, ICSharpCode.SharpZipLib.Zip.FastZip.Overwrite.Always, null, "", "", true);
                     }
                     archivePath = tempDir;
                     Settings.current.compressArchive = false;

@@ -254,12 +254,12 @@ namespace AutomaticUSBBackup {
                     ServerEnum mySe = new ServerEnum(ResourceScope.RESOURCE_GLOBALNET, ResourceType.RESOURCETYPE_DISK, ResourceUsage.RESOURCEUSAGE_ALL, ResourceDisplayType.RESOURCEDISPLAYTYPE_SERVER, mWorkgroup);
                     foreach (string resource in mySe) {
                         if (!resource.Contains("-share")) {
-                            string sWorkgroupName = resource.Substring(2);
+                            string machineName = resource.Substring(2);
                             ThreeStateTreeNode mswNetworkTreeNode = new ThreeStateTreeNode();
-                            mswNetworkTreeNode.Text = sWorkgroupName;
-                            mswNetworkTreeNode.Tag = sWorkgroupName;
+                            mswNetworkTreeNode.Text = machineName;
+                            mswNetworkTreeNode.Tag = machineName;
                             mswNetworkTreeNode.CanCheck = false;
-                            mswNetworkTreeNode.Name = "\\" + sWorkgroupName;
+                            mswNetworkTreeNode.Name = "\\" + machineName;
                             parentNode.Nodes.Add(mswNetworkTreeNode);
                             mswNetworkTreeNode.State = parentNode.State;
                             mswNetworkTreeNode.Nodes.Add(new ThreeStateTreeNode(""));
@@ -275,13 +275,13 @@ namespace AutomaticUSBBackup {
                     ServerEnum mySe = new ServerEnum(ResourceScope.RESOURCE_GLOBALNET, ResourceType.RESOURCETYPE_DISK, ResourceUsage.RESOURCEUSAGE_ALL, ResourceDisplayType.RESOURCEDISPLAYTYPE_SERVER, mWorkgroup);
                     foreach (string resource in mySe) {
                         if (resource.Contains(mMachine) && resource.Contains("-share")) {
-                            string sentFile = resource.Substring(mMachine.Length + 3);
-                            sentFile = sentFile.Replace("-share","");
+                            string shareName = resource.Substring(mMachine.Length + 3);
+                            shareName = shareName.Replace("-share","");
 
                             ThreeStateTreeNode mswNetworkTreeNode = new ThreeStateTreeNode();
-                            mswNetworkTreeNode.Text = sentFile;
-                            mswNetworkTreeNode.Tag = sentFile;
-                            mswNetworkTreeNode.Name = sentFile;
+                            mswNetworkTreeNode.Text = shareName;
+                            mswNetworkTreeNode.Tag = shareName;
+                            mswNetworkTreeNode.Name = shareName;
                             mswNetworkTreeNode.State = parentNode.State;
                             parentNode.Nodes.Add(mswNetworkTreeNode);
                             mswNetworkTreeNode.Nodes.Add(new ThreeStateTreeNode(""));

@@ -5,7 +5,7 @@ namespace AutomaticUSBBackup
 {
   public static class SingleInstance
   {
-    private const int WS_SHOWNORMAL = 1;
+    private const int SW_SHOWNORMAL = 1;
 
     [DllImport("User32.dll")]
     private static extern bool ShowWindowAsync(nint hWnd, int cmdShow);
@@ -34,7 +34,7 @@ namespace AutomaticUSBBackup
     public static bool HandleRunningInstance(Process instance)
     {
       // SW_SHOWNORMAL restores a minimized window before it is brought forward.
-      SingleInstance.ShowWindowAsync(instance.MainWindowHandle, WS_SHOWNORMAL);
+      SingleInstance.ShowWindowAsync(instance.MainWindowHandle, SW_SHOWNORMAL);
       return SingleInstance.SetForegroundWindow(instance.MainWindowHandle);
     }
 

@@ -90,9 +90,9 @@ namespace ZipEncrypt
 
 			List<string> results = new List<string>();
 
-			using (ZipFileEnhanced out1 = new ZipFileEnhanced(_fileName, _password))
+			using (ZipFileEnhanced zipFile = new ZipFileEnhanced(_fileName, _password))
 			{
-				results = out1.GetFiles(directory, option);
+				results = zipFile.GetFiles(directory, option);
 			}
 
 			return results;
@@ -143,9 +143,9 @@ namespace ZipEncrypt
 
 			List<string> results = new List<string>();
 
-			using (ZipFileEnhanced out1 = new ZipFileEnhanced(_fileName, _password))
+			using (ZipFileEnhanced zipFile = new ZipFileEnhanced(_fileName, _password))
 			{
-				results = out1.GetDirectories(directory, option);
+				results = zipFile.GetDirectories(directory, option);
 			}
 
 			return results;
@@ -162,9 +162,9 @@ namespace ZipEncrypt
 		//**************************************************************************
 		internal string PrintFiles()
 		{
-			using (ZipFileEnhanced out1 = new ZipFileEnhanced(_fileName, _password))
+			using (ZipFileEnhanced zipFile = new ZipFileEnhanced(_fileName, _password))
 			{
-				return out1.PrintFiles();
+				return zipFile.PrintFiles();
 			}
 		}
 
@@ -179,9 +179,9 @@ namespace ZipEncrypt
 		//**************************************************************************
 		internal string PrintDirectories()
 		{
-			using (ZipFileEnhanced out1 = new ZipFileEnhanced(_fileName, _password))
+			using (ZipFileEnhanced zipFile = new ZipFileEnhanced(_fileName, _password))
 			{
-				return out1.PrintDirectories();
+				return zipFile.PrintDirectories();
 			}
 		}
 
@@ -198,10 +198,10 @@ namespace ZipEncrypt
 		{
 			file = ConvertBackSlashesToForwardSlashes(file);
 
-			using (ZipFileEnhanced out1 = new ZipFileEnhanced(_fileName, _password))
+			using (ZipFileEnhanced zipFile = new ZipFileEnhanced(_fileName, _password))
 			{
 				// The match is exact and case-sensitive, because ignoreCase is false.
-				int index = out1.FindEntry(file, false);
+				int index = zipFile.FindEntry(file, false);
 				if (index == -1) //file not found?
 				{
 					return false;
@@ -233,9 +233,9 @@ namespace ZipEncrypt
 			List<string> results = new List<string>();
 
 
-			using (ZipFileEnhanced out1 = new ZipFileEnhanced(_fileName, _password))
+			using (ZipFileEnhanced zipFile = new ZipFileEnhanced(_fileName, _password))
 			{
-				results = out1.GetDirectories("", System.IO.SearchOption.AllDirectories);
+				results = zipFile.GetDirectories("", System.IO.SearchOption.AllDirectories);
 
 				foreach (var item in results)
 				{
@@ -262,16 +262,16 @@ namespace ZipEncrypt
 		{
 			file = ConvertBackSlashesToForwardSlashes(file);
 
-			using (ZipFileEnhanced out1 = new ZipFileEnhanced(_fileName, _password))
+			using (ZipFileEnhanced zipFile = new ZipFileEnhanced(_fileName, _password))
 			{
-				int index = out1.FindEntry(file, false);
+				int index = zipFile.FindEntry(file, false);
 				if (index == -1) //file not found?
 				{
 					throw new Exception("Tried to find the length of a file in the zip that does not exist!");
 				}
 
 				// Size is the uncompressed length of the entry.
-				return out1[index].Size;
+				return zipFile[index].Size;
 			}
 		}
 
@@ -288,16 +288,16 @@ namespace ZipEncrypt
 		{
 			file = ConvertBackSlashesToForwardSlashes(file);
 
-			using (ZipFileEnhanced out1 = new ZipFileEnhanced(_fileName, _password))
+			using (ZipFileEnhanced zipFile = new ZipFileEnhanced(_fileName, _password))
 			{
-				if (out1.FindEntry(file, false) == -1) //file not found?
+				if (zipFile.FindEntry(file, false) == -1) //file not found?
 				{
 					throw new Exception("File doesn't exist in archive!");
 				}
 
 				// The zip format stores a DOS timestamp, so the value has two-second resolution
 				// and no time zone.
-				return out1.GetEntry(file).DateTime;
+				return zipFile.GetEntry(file).DateTime;
 			}
 		}
 
@@ -329,30 +329,30 @@ namespace ZipEncrypt
 			FileInfo fi = new FileInfo(fileToCompressPath);
 			string filename = fi.Name;
 
-			using (ZipFileEnhanced out1 = new ZipFileEnhanced(_fileName, _password))
+			using (ZipFileEnhanced zipFile = new ZipFileEnhanced(_fileName, _password))
 			{
 				//check whether it exist and only print error is overWrite is false;
 				string entryName = ConvertBackSlashesToForwardSlashes(destinationDirectoryInZip + filename);
-				if ((out1.FindEntry(entryName, false) != -1) && (overWrite == false))
+				if ((zipFile.FindEntry(entryName, false) != -1) && (overWrite == false))
 				{
 					throw new Exception("File already exists but you did not specify overwrite!");
 				}
 
-				out1.BeginUpdate();
+				zipFile.BeginUpdate();
 				// The transform is set after BeginUpdate and before Add, so the stored name is the
 				// destination plus the file name only. For example, "test\test3\hello.txt" with
 				// "HelloFolder\" is stored as "HelloFolder/hello.txt".
-				out1.NameTransform = new ZipNameTransform(destinationDirectoryInZip);
+				zipFile.NameTransform = new ZipNameTransform(destinationDirectoryInZip);
 
 				//delete the file if it exists by looking at the entry directly (speed optimization on the UpdateFile function). 
-				if (out1.FindEntry(entryName, false) != -1)
+				if (zipFile.FindEntry(entryName, false) != -1)
 				{
-					out1.Delete(filename);
+					zipFile.Delete(filename);
 				}
 
-				out1.Add(fileToCompressPath);
+				zipFile.Add(fileToCompressPath);
 				// Nothing is written to the archive until CommitUpdate.
-				out1.CommitUpdate();
+				zipFile.CommitUpdate();
 			}
 		}
 
@@ -378,24 +378,24 @@ namespace ZipEncrypt
 				throw new Exception("Not a valid directory path (string must end in backslash)");
 			}
 
-			using (ZipFileEnhanced out1 = new ZipFileEnhanced(_fileName, _password))
+			using (ZipFileEnhanced zipFile = new ZipFileEnhanced(_fileName, _password))
 			{
 				//it exists so just skip it.
-				if (out1.FindEntry(pathOfDirToAdd, false) != -1)
+				if (zipFile.FindEntry(pathOfDirToAdd, false) != -1)
 				{
 					return;
 				}
 
-				out1.BeginUpdate();
-				out1.NameTransform = new ZipNameTransform(pathOfDirToAdd);
+				zipFile.BeginUpdate();
+				zipFile.NameTransform = new ZipNameTransform(pathOfDirToAdd);
 
 				// The temp file is zero length and is closed before Add so that ZipFile can open
 				// it.
 				StreamWriter sw = new StreamWriter(File.Create(System.IO.Path.GetTempPath() + emptyDirFileName));
 				sw.Close(); //release resources.
 
-				out1.Add(System.IO.Path.GetTempPath() + emptyDirFileName);
-				out1.CommitUpdate();
+				zipFile.Add(System.IO.Path.GetTempPath() + emptyDirFileName);
+				zipFile.CommitUpdate();
 
 			}
 
@@ -423,21 +423,21 @@ namespace ZipEncrypt
 			directoryPart = directoryPart.Length > 0 ? directoryPart + @"\" : "";
 			string filePart = System.IO.Path.GetFileName(pathFileToDelete);
 
-			using (ZipFileEnhanced out1 = new ZipFileEnhanced(_fileName, _password))
+			using (ZipFileEnhanced zipFile = new ZipFileEnhanced(_fileName, _password))
 			{
 				// Existence is checked before BeginUpdate, so an error leaves the archive
 				// unchanged.
-				if (out1.FindEntry(pathFileToDelete, false) == -1) //the file exists?
+				if (zipFile.FindEntry(pathFileToDelete, false) == -1) //the file exists?
 				{
 					throw new Exception("Trying to remove a file that doesn't exist in archive!");
 				}
 
-				out1.BeginUpdate();
+				zipFile.BeginUpdate();
 				// The transform is set before Delete so that the bare file name is looked up with
 				// directoryPart as its prefix.
-				out1.NameTransform = new ZipNameTransform(directoryPart);
-				out1.Delete(filePart);	
-				out1.CommitUpdate();
+				zipFile.NameTransform = new ZipNameTransform(directoryPart);
+				zipFile.Delete(filePart);	
+				zipFile.CommitUpdate();
 
 			}
 		}
@@ -481,9 +481,9 @@ namespace ZipEncrypt
 
 			// The first pass checks that the entry exists and checks the overwrite rule before
 			// anything is written to disk.
-			using (ZipFileEnhanced out1 = new ZipFileEnhanced(_fileName, _password))
+			using (ZipFileEnhanced zipFile = new ZipFileEnhanced(_fileName, _password))
 			{
-				int index = out1.FindEntry(file, false);
+				int index = zipFile.FindEntry(file, false);
 				if (index == -1) //the file to decompress exists?
 				{
 					throw new Exception("Trying to remove a file that doesn't exist in archive!");
@@ -494,8 +494,8 @@ namespace ZipEncrypt
 					throw new Exception("Destination file already exists, and not set to overwrite.");
 				}
 
-				offset = out1[index].Offset;
-				size = out1[index].Size;
+				offset = zipFile[index].Offset;
+				size = zipFile[index].Size;
 			}
 
 

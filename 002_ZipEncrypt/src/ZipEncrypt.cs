@@ -172,9 +172,9 @@ namespace ZipEncrypt
 		public string PrintFiles()
 		{
 			string results = "";
-			using (ZipFileEnhanced out1 = new ZipFileEnhanced(_fileName, _password))
+			using (ZipFileEnhanced zipFile = new ZipFileEnhanced(_fileName, _password))
 			{
-				var files = out1.GetFiles("", System.IO.SearchOption.AllDirectories);
+				var files = zipFile.GetFiles("", System.IO.SearchOption.AllDirectories);
 
 				foreach (var item in files)
 				{
@@ -281,7 +281,7 @@ namespace ZipEncrypt
 	/// </summary>
 	internal class ZipNameTransform : ICSharpCode.SharpZipLib.Core.INameTransform
 	{
-		private string _directoryToRestoreInZip;
+		private string _directoryToStoreInZip;
 
 		//**************************************************************************
 		// Function     :   ZipNameTransform
@@ -291,7 +291,7 @@ namespace ZipEncrypt
 		//**************************************************************************
 		public ZipNameTransform(string directoryToStoreInZip)
 		{
-			_directoryToRestoreInZip = directoryToStoreInZip;
+			_directoryToStoreInZip = directoryToStoreInZip;
 		}
 
 		//**************************************************************************
@@ -308,7 +308,7 @@ namespace ZipEncrypt
 			// The source's own folders are dropped, and the name is stored with the zip format's
 			// forward slashes. With prefix "HelloFolder\", "C:\x\hello.txt" becomes
 			// "HelloFolder/hello.txt".
-			return (_directoryToRestoreInZip + Path.GetFileName(name)).Replace(@"\", "/");
+			return (_directoryToStoreInZip + Path.GetFileName(name)).Replace(@"\", "/");
 		}
 
 		//**************************************************************************
@@ -321,7 +321,7 @@ namespace ZipEncrypt
 		public string TransformDirectory(string name)
 		{
 			// The prefix and the name are joined with no separator added.
-			return _directoryToRestoreInZip + name;
+			return _directoryToStoreInZip + name;
 		}
 	}
 
